@@ -1,0 +1,12 @@
+namespace BelleVia.Events
+{
+    public enum StatusTypes
+    {
+        Connected,
+        Executing,
+        /// <summary>
+        /// Spelled as it stands; renaming breaks code that uses the member name.
+        /// </summary>
+        Disconected
+    }
+}

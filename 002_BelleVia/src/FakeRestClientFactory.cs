@@ -1,0 +1,18 @@
+namespace BelleVia
+{
+    /// <summary>
+    /// Factory that hands out FakeRestClient instances, one per call.
+    /// </summary>
+    public class FakeRestClientFactory : IRestClientFactory
+    {
+        public FakeRestClientFactory()
+        {
+        }
+
+        public IRestClient Create()
+        {
+            IRestClient restClient = new FakeRestClient();
+            return restClient;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+namespace BelleVia
+{
+    public class Event
+    {
+        public int Id { get; set; }
+        public int SessionId { get; set; }
+        public string SessionDate { get; set; }
+        public string EventTitle { get; set; }
+        public string SessionName { get; set; }
+
+        public Event() { }
+        /// <summary>
+        /// SessionDate is stored as the given string and never parsed. The evenTitle argument sets
+        /// EventTitle.
+        /// </summary>
+        public Event(int id, int sessionId, string sessionDate, string evenTitle, string sessionName)
+        {
+            this.Id = id;
+            this.SessionId = sessionId;
+            this.SessionDate = sessionDate;
+            this.EventTitle = evenTitle;
+            this.SessionName = sessionName;
+        }
+    }
+}
