@@ -9,10 +9,10 @@ namespace BelleVia
         /// <summary>
         /// These three events match the three StatusTypes values, one per connection state.
         /// </summary>
-        event EventHandler Connected;
-        event EventHandler Executing;
-        event EventHandler Disconnected;
-        string CallRest(string method, HttpMethods httpMethod, string data, string contentType);
+        event EventHandler RestClientConnecting;
+        event EventHandler RestClientConnected;
+        event EventHandler RestClientDisconnected;
+        string CallRest(string method, HttpMethods httpMethod = HttpMethods.GET, string data = null, string contentType = null);
         string CallRestValidate();
     }
 }

@@ -8,7 +8,7 @@ using ObveTec.Crypto;
 
 namespace BelleVia
 {
-    class Utils
+    public class Utils
     {
         private static string applicationPath;
         public static string getFormattedDatetime(string campo)
@@ -25,6 +25,12 @@ namespace BelleVia
             sb.Append(":");
             sb.Append(campo.Substring(14, 2));
             return sb.ToString();
+        }
+
+        public static string getFormattedDatetimeOrDefault(string campo)
+        {
+            // Same layout as getFormattedDatetime; an empty or short value gives "-".
+            return campo != null && campo.Length >= 16 ? getFormattedDatetime(campo) : "-";
         }
 
         public static T StringToEnum<T>(string name)
@@ -62,7 +68,7 @@ namespace BelleVia
             return md5Hex;
         }
 
-        internal static string ApplicationPath
+        public static string ApplicationPath
         {
             get
             {

@@ -1,4 +1,3 @@
-using BelleVia.ExtensionMethods;
 
 namespace BelleVia.Ui
 {

@@ -7,6 +7,9 @@ namespace BelleVia.Events
         /// <summary>
         /// Spelled as it stands; renaming breaks code that uses the member name.
         /// </summary>
-        Disconected
+        Disconected,
+        Stopped,
+        Connecting = Executing,
+        Disconnected = Disconected
     }
 }

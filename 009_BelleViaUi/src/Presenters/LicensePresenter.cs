@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using log4net;
-using BelleVia.ExtensionMethods;
 using BelleVia.Service;
 using BelleVia.Ui.Views;
 

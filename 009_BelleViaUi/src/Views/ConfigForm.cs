@@ -391,8 +391,8 @@ namespace BelleVia.Ui.Views
                                         evento.Id = Convert.ToInt32(tokens[1]);
                                         // eventoId and eventoSessionId carry over to the following
                                         // lines, so an event line must come before its access
-                                        // points. Access points that appear before any event line
-                                        // get 0 for both.
+                                        // points and seats. Those that appear before any event
+                                        // line get 0 for both.
                                         eventoId = evento.Id;
                                         evento.SessionId = Convert.ToInt32(tokens[2]);
                                         eventoSessionId = evento.SessionId;
@@ -465,7 +465,7 @@ namespace BelleVia.Ui.Views
                                     case Constant.LineType.asiento:
                                         // Seat lines need at least ten fields, and tokens 5 to 9
                                         // may be empty.
-                                        var asiento = new Seat();
+                                        var asiento = new Seat { EventId = eventoId, SessionId = eventoSessionId };
                                         asiento.TicketCode = tokens[1];
                                         asiento.AccesPointId = Convert.ToInt32(tokens[2]);
                                         asiento.Status = Convert.ToInt32(tokens[3]);

@@ -10,11 +10,7 @@ namespace BelleVia.Ui.Views
     using System.Text;
     using System.Threading;
     using BelleVia.Domain;
-    using Pellavan;
     using BelleVia.Data;
-    using BelleVia.Infrastructure.MVP;
-    using BelleVia.Ui.Infrastructure.MVP;
-    using BelleVia.Infrastructure;
     using BelleVia.Service;
     using BelleVia.Localization;
     using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Windows.Forms;
-using BelleVia.Ui.Languages;
 using BelleVia.Localization;
 
 namespace BelleVia.Ui.Views
@@ -55,6 +54,7 @@ namespace BelleVia.Ui.Views
             /*
              * Presenter compatibility constructor.
              */ 
+            UserStatus.HideLogedControls();
         }
 
         protected override void Initialize()

@@ -1,22 +1,17 @@
-namespace BelleVia
+namespace BelleVia.Ui.Views
 {
-    using OpenNETCF.Windows.Forms;
     using System;
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
     using log4net;
     using System.Resources;
-    using PellavanRestWrapper;
     using System.IO;
 
 
-    public class LoginForm : BaseForm
+    public class LoginView : TranslatableForm, ILoginView
     {
-        private string defaultUsername;
-        private string defaultPassword;
-
-        private static readonly ILog logger = LogManager.GetLogger(typeof(LoginForm));
+        private static readonly ILog logger = LogManager.GetLogger(typeof(LoginView));
 
         private IContainer components;
         private System.Windows.Forms.TextBox textBoxUser;
@@ -27,185 +22,104 @@ namespace BelleVia
         private System.Windows.Forms.PictureBox pictureBoxLogo;
         private System.Windows.Forms.Button buttonExit;
 
-        public string DefaultUsername
+        public string Username
         {
-            get { return this.defaultUsername; }
-            set { this.defaultUsername = value; }
+            get { return this.textBoxUser.Text; }
+            set { this.textBoxUser.Text = value; }
         }
 
-        public string DefaultPassword
+        public string Password
         {
-            get { return this.defaultPassword; }
-            set { this.defaultPassword = value; }
+            get { return this.textBoxPassword.Text; }
+            set { this.textBoxPassword.Text = value; }
         }
 
-        public LoginForm()
+        public event EventHandler Authenticate;
+
+        public LoginView(ViewContext context)
+            : base(context)
         {
+            UserStatus.HideLogedControls();
+        }
+
+        protected override void Initialize()
+        {
+            base.Initialize();
+
             int resolutionWidth = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
 
             InitializeComponent(resolutionWidth);
 
             // Border textbox Usuario
-            CustomBorder cbUser = new CustomBorder(this.textBoxUser);
+            ControlBorder cbUser = new ControlBorder(this.textBoxUser);
             cbUser.BorderColor = Color.Black;
             cbUser.RoundSize = new Size(5, 5);
 
             // Border textbox Password
-            CustomBorder cbPassword = new CustomBorder(this.textBoxPassword);
+            ControlBorder cbPassword = new ControlBorder(this.textBoxPassword);
             cbPassword.BorderColor = Color.Black;
             cbPassword.RoundSize = new Size(5, 5);
-
-
-            this.pictureUser.Visible = false;
-            this.pictureModeOff.Visible = false;
-            this.labelModo.Visible = false;
-            this.labelNombreUsuario.Visible = false;
-            this.pictureUser.Visible = false;
-            this.pictureModeOn.Visible = false;
         }
 
         /// <summary>
-        /// Boton Entrar de la ventana LoginForm, verifica el usuario y entra en el
+        /// Boton Entrar de la ventana: el presentador (Authenticate) verifica el usuario y entra en el
         /// sistema BelleVia
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
         private void buttonEnter_Click(object sender, EventArgs e)
         {
-            Cursor.Current = Cursors.WaitCursor;
-            string user, pass;
-            string userAux, passAux;
-
-            user = this.textBoxUser.Text.Trim();
-            pass = this.textBoxPassword.Text.Trim();
-
-            userAux = BelleVia.Properties.Resources.usuario.Trim().ToUpper();
-            passAux = BelleVia.Properties.Resources.password.Trim().ToUpper();
-
-            try
-            {
-                //Verifica contra el usuario local
-                if (textBoxUser.Text.Trim().ToUpper().Equals(userAux)
-                    && textBoxPassword.Text.Trim().ToUpper().Equals(passAux))
-                {
-                    EventsForm eventsForm = new EventsForm();
-
-                    GlobalVar.IsLocalUser = true;
-                    GlobalVar.NombreUsuario = textBoxUser.Text.Trim();
-                }
-                //Verifica contra el usuario de Pellavan remoto
-                else
-                {
-                    REST.UserEntity = user + Constant.Vertical_bar;
-                    REST.Password = Utils.GetMD5(pass) + GlobalVar.LicenseKey;
-
-                    if (GlobalVar.Environment != null && GlobalVar.Environment.Equals(Constant.PRE))
-                    {
-                        REST.Endpoint = BelleVia.Properties.Resources.endpoint_PRE.Trim();
-                    }
-                    else if (GlobalVar.Environment != null && GlobalVar.Environment.Equals(Constant.PRE2))
-                    {
-                        REST.Endpoint = BelleVia.Properties.Resources.endpoint_PRE2.Trim();
-                    }
-                    else if (GlobalVar.Environment != null && GlobalVar.Environment.Equals(Constant.PRO))
-                    {
-                        REST.Endpoint = BelleVia.Properties.Resources.endpoint_PRO.Trim();
-                    }
-                    else if (GlobalVar.Environment != null && GlobalVar.Environment.Equals(Constant.INT))
-                    {
-                        REST.Endpoint = BelleVia.Properties.Resources.endpoint_INT.Trim();
-                    }
-
-                    REST.UserName = REST.CallRest(Constant.Validate_user, HttpMethods.GET, null, null);
-
-                    if (REST.UserName != null)
-                    {
-                        GlobalVar.IsLocalUser = false;
-                        GlobalVar.NombreUsuario = REST.UserName;
-                    }
-                }
-
-                if (GlobalVar.NombreUsuario != null)
-                {
-                    //Crear archivo de configuracion con usuario y password escritos en este formulario
-                    createNewConfigFile(user, pass);
-
-                    EventsForm EventForm = new EventsForm();
-                    
-                    EventForm.Show();
-                }
-                else
-                {
-                    System.Windows.Forms.MessageBox.Show("Usuario o contraseña incorrecto, vuelve a introducir los datos", "ACCESO DENEGADO", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-                }
-            }
-            catch (Exception err)
-            {
-                System.Windows.Forms.Cursor.Current = Cursors.Default;
-                System.Windows.Forms.MessageBox.Show(err.Message.ToString());
-                if (err is System.ArgumentException)
-                {
-                    System.Windows.Forms.MessageBox.Show(err.Message.ToString(), "Argument Exception");
-                }
-                else if (err is System.Runtime.InteropServices.ExternalException)
-                {
-                    System.Windows.Forms.MessageBox.Show(err.Message.ToString(), "External Exception");
-                }
-                else
-                {
-                    throw new System.Exception(err.ToString());
-                }
-            }
-            Cursor.Current = Cursors.Default;
-
-            textBoxPassword.Text = string.Empty;
+            this.InvokeEventHandler(Authenticate, sender, e);
         }
 
 
         /// <summary>
-        /// Boton Salir de la ventana LoginForm, sale del programa
+        /// Boton Salir de la ventana, sale del programa
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
         private void buttonExit_Click(object sender, EventArgs e)
         {
-            this.Dispose();
-            this.Close();
-        }
-
-
-        private void LoginForm_Load(object sender, EventArgs e)
-        {
-            labelUsuario.Text = literal.GetString("LOGIN_USUARIO");
-            labelPassword.Text = literal.GetString("LOGIN_PASSWORD");
-            buttonEnter.Text = literal.GetString("LOGIN_ENTRAR");
-            buttonExit.Text = literal.GetString("LOGIN_SALIR");
-
-            if (null != defaultUsername && null != defaultPassword)
-            {
-                this.textBoxUser.Text = defaultUsername;
-                this.textBoxPassword.Text = defaultPassword;
-            }
+            Exit();
         }
 
         /// <summary>
-        /// Cuando el usuario se loguea desde esta ventana, hay que crear un fichero de 
-        /// configuracion para guardar el usuario y password
+        /// Ends the whole application, not just this form.
         /// </summary>
-        /// <param name="userName"></param>
-        /// <param name="passWord"></param>
-        private void createNewConfigFile(string userName, string passWord)
+        public override void Exit()
         {
-            GlobalVar.FileUserName = userName;
-            GlobalVar.FilePassWord = passWord;
-
-            using (StreamWriter file = new StreamWriter(GlobalVar.PathLogin))
-            {
-                file.WriteLine("User=" + GlobalVar.FileUserName);
-                file.WriteLine("Password=" + GlobalVar.FilePassWord);
-                file.WriteLine("Env=" + GlobalVar.FileEnv);
-            }
+            Application.Exit();
         }
+
+
+        protected override void InitializeLocalizableResources(BelleVia.Localization.ILocalizableResource resourceSet)
+        {
+            base.InitializeLocalizableResources(resourceSet);
+
+            this.Text = resourceSet.GetString("LOGIN_FORM_TITLE", true);
+            labelUsuario.Text = resourceSet.GetString("LOGIN_FORM_USERNAME_TITLE", true);
+            labelPassword.Text = resourceSet.GetString("LOGIN_FORM_PASSWORD_TITLE", true);
+            buttonEnter.Text = resourceSet.GetString("LOGIN_FORM_BUTTON_ACEPTAR", true);
+            buttonExit.Text = resourceSet.GetString("LOGIN_FORM_BUTTON_CANCELAR", true);
+        }
+
+        /// <summary>
+        /// These forward to the Form's own events so presenters can subscribe through IView.
+        /// </summary>
+        event EventHandler IView.Load
+        {
+            add { base.Load += value; }
+            remove { base.Load -= value; }
+        }
+        event EventHandler IView.Closed
+        {
+            add { base.Closed += value; }
+            remove { base.Closed -= value; }
+        }
+
+        void IView.Show() { base.Show(); }
+        DialogResult IView.ShowDialog() { return base.ShowDialog(); }
+        void IView.Close() { base.Close(); }
 
         /// <summary>
         /// Clean up any resources being used.
@@ -227,7 +141,7 @@ namespace BelleVia
         /// </summary>
         private void InitializeComponent(int resolutionWidth)
         {
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(LoginForm));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(LoginView));
 
             this.textBoxUser = new System.Windows.Forms.TextBox();
             this.textBoxPassword = new System.Windows.Forms.TextBox();
@@ -246,7 +160,6 @@ namespace BelleVia
             this.textBoxUser.Name = "textBoxUser";
             this.textBoxUser.Size = new System.Drawing.Size(212, 27);
             this.textBoxUser.TabIndex = 1;
-            this.textBoxUser.Text = "accessControlDemo";
             // 
             // textBoxPassword
             // 
@@ -257,7 +170,6 @@ namespace BelleVia
             this.textBoxPassword.PasswordChar = '*';
             this.textBoxPassword.Size = new System.Drawing.Size(212, 27);
             this.textBoxPassword.TabIndex = 2;
-            this.textBoxPassword.Text = "changeme";
             // 
             // buttonEnter
             // 
@@ -318,11 +230,9 @@ namespace BelleVia
             this.Controls.Add(this.buttonEnter);
             this.Controls.Add(this.textBoxPassword);
             this.Controls.Add(this.textBoxUser);
-            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
-            this.Name = "LoginForm";
+            this.Name = "LoginView";
             this.Text = "Pellavan AC v1.5";
-            this.TopMost = true;
-            this.Load += new System.EventHandler(this.LoginForm_Load);
+            this.ControlBox = false;
             this.ResumeLayout(false);
         }
     }

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using BelleVia.Ui.Properties;
 using BelleVia.Localization;
 
 namespace BelleVia.Ui.Views
@@ -18,7 +17,7 @@ namespace BelleVia.Ui.Views
 		public NoAccessAPIForm(ViewContext context)
 			: base(context)
 		{
-
+			UserStatus.HideLogedControls();
 		}
 
 		protected override void Initialize()

@@ -25,6 +25,21 @@ namespace BelleVia.Ui.Views
 		}
 
 		/// <summary>
+		/// Inicializa una nueva instancia de <see cref="TranslatableForm"/> con los servicios de la
+		/// interfaz: textos, barra de estado y cambios de cultura.
+		/// </summary>
+		protected TranslatableForm(ViewContext context)
+			: this()
+		{
+			_context = context;
+			_resourceSet = context.LocalizableResourceFactory.Create<BelleVia.Localization.Resources.Ui>();
+			userStatusControl.Initialize(context);
+			InitializeLocalizableResources(_resourceSet);
+			context.EventBus.Register<CultureChangedEventData>(OnCultureChanged);
+			Disposed += OnDisposed;
+		}
+
+		/// <summary>
 		/// Inicializa los valores de la clase.
 		/// </summary>
 		protected virtual void Initialize()

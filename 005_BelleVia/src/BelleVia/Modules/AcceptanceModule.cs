@@ -52,7 +52,7 @@ namespace BelleVia.Modules
 			// device id.
 			this.Bind<IDeviceService>().To<FakeDeviceService>().InSingletonScope().WithConstructorArgument("deviceSerialNumber", "1331930051").WithConstructorArgument("registryDeviceId", "1331930051");
 			this.Bind<ILicenseService>().To<LicenseService>().InSingletonScope();
-			this.Bind<SyncDB>().ToSelf().InSingletonScope();
+			this.Bind<BelleVia.Data.SyncDB>().ToSelf().InSingletonScope();
 			this.Bind<CultureRepository>().ToSelf().InSingletonScope();
 			this.Bind<ILocalizableResourceFactory>().To<LocalizableResourceFactory>().InSingletonScope();
 		}

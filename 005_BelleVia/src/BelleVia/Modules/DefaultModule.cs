@@ -47,7 +47,7 @@ namespace BelleVia.Modules
 			this.Bind<IRegistryService>().To<RegistryService>().InSingletonScope();
 			this.Bind<IDeviceService>().To<DeviceService>().InSingletonScope();
 			this.Bind<ILicenseService>().To<LicenseService>().InSingletonScope();
-			this.Bind<SyncDB>().ToSelf().InSingletonScope();
+			this.Bind<BelleVia.Data.SyncDB>().ToSelf().InSingletonScope();
 			this.Bind<CultureRepository>().ToSelf().InSingletonScope();
 			this.Bind<ILocalizableResourceFactory>().To<LocalizableResourceFactory>().InSingletonScope();
 		}

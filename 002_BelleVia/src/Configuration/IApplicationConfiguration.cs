@@ -1,0 +1,12 @@
+namespace BelleVia.Configuration
+{
+    public interface IApplicationConfiguration
+    {
+        RestApiConfigurationElement RestApi { get; }
+        LocalAuthenticationConfigurationElement LocalAuthentication { get; }
+        SynchronizationConfigurationElement Synchronization { get; }
+        GlobalizationConfigurationElement Globalization { get; }
+        ConnectionConfigurationElement Connection { get; }
+        void Save(string fileName);
+    }
+}

@@ -1,0 +1,10 @@
+namespace BelleVia.Ui.Presenters
+{
+    public interface ILicensePresenter
+    {
+    }
+
+    public interface ILoginPresenter
+    {
+    }
+}

@@ -1,0 +1,49 @@
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using BelleVia.Configuration;
+using BelleVia.Modules;
+using Ninject;
+using TicketServerStandIn;
+
+namespace BelleVia.Tests
+{
+    /// <summary>
+    /// What the tests share: the program's own wiring, with its REST endpoint pointed at the
+    /// ticketing server stand-in on a free loopback port, and a database made anew.
+    /// </summary>
+    public static class TestEnvironment
+    {
+        public static string OutputPath(string fileName)
+        {
+            return ApplicationEnvironment.QualifyPath(fileName);
+        }
+
+        public static TicketServer StartServer()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var server = new TicketServer();
+            server.Start(port, OutputPath("data.txt"), Path.GetTempFileName());
+            return server;
+        }
+
+        /// <summary>
+        /// The kernel the program builds (DefaultModule), over an empty database; with a server,
+        /// every endpoint points at it, otherwise at a port where nothing listens.
+        /// </summary>
+        public static StandardKernel CreateKernel(TicketServer server = null)
+        {
+            File.Delete(OutputPath("PellavanAC.sdf"));
+            File.WriteAllLines(OutputPath("Config.dat"), new[] { "User=", "Password=", "Env=PRO" });
+            var kernel = new StandardKernel(new DefaultModule());
+            int port = server != null ? server.Port : 9;
+            foreach (var endpoint in kernel.Get<IApplicationConfiguration>().RestApi.Endpoints)
+                endpoint.Url = "http://127.0.0.1:" + port + "/api/1.0/proxy/restProxy/";
+            GlobalVar.IsLocalUser = false;
+            return kernel;
+        }
+    }
+}
