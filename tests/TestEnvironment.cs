@@ -31,6 +31,24 @@ namespace BelleVia.Tests
         }
 
         /// <summary>
+        /// Runs a statement with parameters on the database the program uses.
+        /// </summary>
+        public static object Sql(string sql, params object[] parameters)
+        {
+            using (var connection = new System.Data.SqlServerCe.SqlCeConnection("Data Source=" + OutputPath("PellavanAC.sdf")))
+            using (var command = new System.Data.SqlServerCe.SqlCeCommand(sql, connection))
+            {
+                connection.Open();
+                for (int i = 0; i < parameters.Length; i++)
+                    command.Parameters.AddWithValue("@p" + i, parameters[i]);
+                if (!sql.StartsWith("SELECT"))
+                    return command.ExecuteNonQuery();
+                using (var resultSet = command.ExecuteResultSet(System.Data.SqlServerCe.ResultSetOptions.Scrollable))
+                    return resultSet.Read() && resultSet.GetValue(0) != System.DBNull.Value ? resultSet.GetValue(0) : null;
+            }
+        }
+
+        /// <summary>
         /// The kernel the program builds (DefaultModule), over an empty database; with a server,
         /// every endpoint points at it, otherwise at a port where nothing listens.
         /// </summary>
@@ -43,6 +61,8 @@ namespace BelleVia.Tests
             foreach (var endpoint in kernel.Get<IApplicationConfiguration>().RestApi.Endpoints)
                 endpoint.Url = "http://127.0.0.1:" + port + "/api/1.0/proxy/restProxy/";
             GlobalVar.IsLocalUser = false;
+            // No licence registered: each test registers what it needs.
+            Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software", true).DeleteSubKeyTree("Pellavan", false);
             return kernel;
         }
     }
