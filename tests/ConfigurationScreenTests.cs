@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlServerCe;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -65,7 +64,7 @@ namespace BelleVia.Tests
 
             Assert.Equal(0, Count("SELECT COUNT(*) FROM ca_localidad WHERE idSesion = 9999"));
             Assert.Equal(6, Count("SELECT COUNT(*) FROM ca_localidad"));
-            Assert.Equal(6, Count("SELECT COUNT(*) FROM ca_localidad WHERE idEvento = 101 AND idSesion = 2001 AND terminalAct = '' AND updateR2 = 0"));
+            Assert.Equal(6, Count("SELECT COUNT(*) FROM ca_localidad WHERE idEvento = 101 AND idSesion = 2001 AND terminalAct = '' AND updateR2 = 0 AND fechaActualizacion IS NULL"));
             Assert.Equal(1, Count("SELECT COUNT(*) FROM ca_localidad WHERE idLocalidad = '20010000000013' AND idPuntoAcceso = 364 AND idPromocion = 7 AND nombreSector = 'Platea' AND fila = 'G' AND columna = '1' AND estado = 1"));
             Assert.Equal(1, Count("SELECT COUNT(*) FROM ca_localidad WHERE idLocalidad = '20010000000016' AND estado = 4"));
             Assert.Equal(1, Count("SELECT COUNT(*) FROM ca_evento WHERE idEvento = 101 AND idSesion = 2001 AND nombreSesion = 'Sesion noche'"));
@@ -77,6 +76,27 @@ namespace BelleVia.Tests
             EventView eventView = OpenForm<EventView>();
             Assert.Contains("Sesion noche", Texts(eventView));
             Assert.Contains("Puerta Norte", Texts(eventView));
+        }
+
+        [Fact]
+        public void OnlineLoad_StoresASessionOfMoreThanOneBatchOfTickets()
+        {
+            // 2500 tickets: two full batches of 1000 and the rest.
+            var data = new List<string> { "evento;101;Concierto", "sesion;101;2001;1;21:00;Sesion noche", "puerta;2001;364;Norte" };
+            for (int i = 0; i < 2500; i++)
+                data.Add("entrada;2001;" + (20010000000000L + i) + ";364;" + (i % 2 == 0 ? 1 : 8) + ";;;Platea;F;" + i);
+            _server = new TicketServer();
+            _server.Start(FreePort(), TempFile(".txt", data.ToArray()), TempFile(".log"));
+            ConfigForm form = OpenConfigForm(_server);
+            Click(form, "buttonBuscarEventos");
+            Field<CheckBox[]>(form, "cBoxSesion")[0].Checked = true;
+
+            _dialogs.Expect(DialogDriver.Answer(DialogResult.Yes), DialogDriver.Answer(DialogResult.OK));
+            Field<MenuItem>(form, "menuItemCargar").PerformClick();
+
+            Assert.Equal(2500, Count("SELECT COUNT(*) FROM ca_localidad"));
+            // Tickets already validated on the server are not sent back by this terminal.
+            Assert.Equal(1250, Count("SELECT COUNT(*) FROM ca_localidad WHERE estado = 8 AND updateR2 = 1"));
         }
 
         [Fact]
@@ -147,7 +167,7 @@ namespace BelleVia.Tests
             _dialogs.Expect(DialogDriver.Answer(DialogResult.Yes), DialogDriver.PickFile(file), DialogDriver.Answer(DialogResult.OK));
             Click(form, "buttonArchivo");
             Assert.Empty(_dialogs.Pending);
-            Assert.Equal(form.ResourceSet.GetString("CONFIG_FORM_FILE_LOAD_TITLE", true), _dialogs.Captions[2]);
+            Assert.Equal(form.ResourceSet.GetString("CONFIG_FORM_FILE_LOAD_TITLE", true), _dialogs.Captions[1]);
 
             Assert.Equal(2, Count("SELECT COUNT(*) FROM ca_localidad"));
             Assert.Equal(1, Count("SELECT COUNT(*) FROM ca_localidad WHERE idLocalidad = '00000000230809' AND idEvento = 101 AND idSesion = 2001 AND idPuntoAcceso = 364"));
@@ -169,7 +189,7 @@ namespace BelleVia.Tests
             _dialogs.Expect(DialogDriver.Answer(DialogResult.Yes), DialogDriver.PickFile(file), DialogDriver.Answer(DialogResult.OK));
             Click(form, "buttonArchivo");
             Assert.Empty(_dialogs.Pending);
-            Assert.Equal(form.ResourceSet.GetString("ERROR_FILE_LOAD_TITLE", true), _dialogs.Captions[2]);
+            Assert.Equal(form.ResourceSet.GetString("ERROR_FILE_LOAD_TITLE", true), _dialogs.Captions[1]);
             Assert.Equal(0, Count("SELECT COUNT(*) FROM ca_localidad"));
             Assert.False(form.IsDisposed);
         }
@@ -292,12 +312,9 @@ namespace BelleVia.Tests
         {
             // Made on the test's thread, whose message loops its timer ticks in.
             _dialogs = new DialogDriver();
-            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\Pellavan"))
-            {
-                if (string.IsNullOrEmpty(key.GetValue("DeviceId") as string))
-                    key.SetValue("DeviceId", "TERM0001");
-            }
             _kernel = TestEnvironment.CreateKernel(server);
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\Pellavan"))
+                key.SetValue("DeviceId", "TERM0001");
             _kernel.Get<IDataStoreFactory>().Create();
             var restClientContext = _kernel.Get<RestClientContext>();
             RestApiEndpointConfigurationElement endpoint;
@@ -393,22 +410,9 @@ namespace BelleVia.Tests
             return Descendants(parent).Select(c => c.Text).ToList();
         }
 
-        private static SqlCeConnection OpenDatabase()
-        {
-            var connection = new SqlCeConnection(new BelleVia.PellavanACDataSetTableAdapters.ca_eventoTableAdapter().Connection.ConnectionString);
-            connection.Open();
-            return connection;
-        }
-
         private static void Execute(string sql, params object[] values)
         {
-            using (SqlCeConnection connection = OpenDatabase())
-            using (var command = new SqlCeCommand(sql, connection))
-            {
-                for (int i = 0; i < values.Length; i++)
-                    command.Parameters.AddWithValue("@p" + i, values[i]);
-                command.ExecuteNonQuery();
-            }
+            TestEnvironment.Sql(sql, values);
         }
 
         private static void AddTicket(string code, int session, int estado, string terminal)
@@ -418,13 +422,7 @@ namespace BelleVia.Tests
 
         private static int Count(string sql)
         {
-            using (SqlCeConnection connection = OpenDatabase())
-            using (var command = new SqlCeCommand(sql, connection))
-            using (SqlCeResultSet result = command.ExecuteResultSet(ResultSetOptions.Scrollable))
-            {
-                result.Read();
-                return result.GetInt32(0);
-            }
+            return Convert.ToInt32(TestEnvironment.Sql(sql));
         }
 
         private string TempFile(string extension, params string[] lines)

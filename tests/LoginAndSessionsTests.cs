@@ -60,6 +60,7 @@ namespace BelleVia.Tests
             // Access control starts the scanner's wedge when none runs; end it if this test did.
             foreach (ProcessInfo process in ProcessCE.GetProcesses().Where(p => p.FullPath.Contains("Wedge") && !_processesBefore.Contains(p.FullPath)))
                 process.Kill();
+            Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(@"Software\Pellavan", false);
             _kernel.Dispose();
             _server.Stop();
         }

@@ -55,10 +55,10 @@ namespace BelleVia.Ui.Presenters
                 EventPresenter eventPresenter;
                 if (username.ToUpper().Equals(localUsername) && password.ToUpper().Equals(localPassword))
                 {
-                    eventPresenter = new EventPresenter(_context, _deviceService, _restClientContext, _restClientFactory, _syncDB, new EventView(_context));
-                    eventPresenter.View.Show();
                     GlobalVar.IsLocalUser = true;
                     GlobalVar.NombreUsuario = username;
+                    eventPresenter = new EventPresenter(_context, _deviceService, _restClientContext, _restClientFactory, _syncDB, new EventView(_context));
+                    eventPresenter.View.Show();
                 }
                 else
                 {
