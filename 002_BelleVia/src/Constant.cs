@@ -27,5 +27,22 @@ namespace BelleVia
             header = TR, evento = EV, puntoAcceso = PA, promocion = PR, descuento = DE, asiento = ST,
             OB = TR, AP = PA, DT = DE
         }
+
+        // Used only by the earlier screens and helpers in 005.
+        public const string PRE = "PRE", PRE2 = "PRE2", PRO = "PRO", INT = "INT";
+        public const string Validate = "validate", Events_search = "eventsSearch", Update_tickets = "updateTickets";
+        public const string Text_plain = "text/plain", OK = "OK", Hyphen = "-";
+        public const string FormatoFecha = "yyyy-MM-dd'T'HH:mm:ss", FechaEnvio = "fechaEnvio", FechaRecepcion = "fechaRecepcion";
+        public const string Tabla_evento = "ca_evento", Tabla_localidad = "ca_localidad", Tabla_puntoAcceso = "ca_puntoAcceso", Tabla_registro = "ca_registro";
+        public const string Campo_idEvento = "idEvento", Campo_idSesion = "idSesion", Campo_tituloEvento = "tituloEvento";
+        public const string Campo_nombreSesion = "nombreSesion", Campo_fechaSesion = "fechaSesion", Campo_idPuntoAcceso = "idPuntoAcceso";
+        public const string Campo_nombre = "nombre", Campo_idLocalidad = "idLocalidad", Campo_estado = "estado";
+        public const string Campo_fechaActualizacion = "fechaActualizacion", Campo_fecha = "fecha";
+        public const string InsertSeat = "INSERT INTO ca_localidad (idLocalidad, idPuntoAcceso, idEvento, idSesion, idPromocion, idDescuento, nombreSector, fila, columna, estado, fechaActualizacion, terminalAct, updateR2) VALUES (@idLocalidad, @idPuntoAcceso, @idEvento, @idSesion, @idPromocion, @idDescuento, @nombreSector, @fila, @columna, @estado, @fechaActualizacion, @terminalAct, @updateR2)";
+
+        /// <summary>The terminal id, as the device service finds it.</summary>
+        public static string getDeviceId() { return new DeviceService().getDeviceId(); }
+
+        public static string getNumericDeviceId(string idTerminal) { return new DeviceService().getNumericDeviceId(idTerminal); }
     }
 }

@@ -3,7 +3,7 @@ namespace BelleVia
     /// <summary>
     /// One access point, tied to a single event and session by their ids.
     /// </summary>
-    public class AccessPoint //Punto de Acceso
+    internal class AccessPoint //Punto de Acceso
     {
         public int Id { get; set; }
         public string Name { get; set; }

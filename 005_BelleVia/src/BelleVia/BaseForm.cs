@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Data;
-using PellavanBusiness;
 using System.Resources;
 
 
@@ -22,6 +21,9 @@ namespace BelleVia
 	  [System.Runtime.InteropServices.DllImport("coredll.dll", EntryPoint = "PlaySound")]
 		public static extern int PlaySound(string szSound,
 		IntPtr hModule, int flags);
+		/// <summary>Win32 SND_ASYNC and SND_RESOURCE.</summary>
+		[Flags]
+		public enum PlaySoundFlags { PlaySoundAsync = 0x0001, PlaySoundResource = 0x00040004 }
 
 		private System.ComponentModel.IContainer components;
 		protected System.Windows.Forms.PictureBox pictureModeOff;

@@ -13,7 +13,7 @@ using BelleVia.utils;
 
 namespace BelleVia
 {
-    public class ConfigForm : BaseForm
+    internal class ConfigForm : BaseForm
     {
         private static readonly ILog logger = LogManager.GetLogger(typeof(ConfigForm));
         private static SqlCeConnection connection = null;

@@ -1,6 +1,6 @@
 namespace BelleVia
 {
-    public class Discount
+    internal class Discount
     {
         public int Id { get; set; }
 

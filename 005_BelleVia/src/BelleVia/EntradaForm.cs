@@ -15,7 +15,7 @@ using Terranova.API;
 
 
 namespace BelleVia {
-	public class EntradaForm : BaseForm {
+	internal class EntradaForm : BaseForm {
 
         private static readonly ILog logger = LogManager.GetLogger(typeof(EntradaForm));
         /// <summary>
@@ -353,7 +353,7 @@ namespace BelleVia {
             InitDatabaseConnection();
             ShowConnectionMode();
 
-            CustomBorder border = new CustomBorder(textBoxBarcode);
+            Ui.Views.ControlBorder border = new Ui.Views.ControlBorder(textBoxBarcode);
             border.BorderColor = Color.Black;
             border.RoundSize = new Size(5, 5);
 

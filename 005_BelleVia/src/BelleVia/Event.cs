@@ -1,6 +1,6 @@
 namespace BelleVia
 {
-    public class Event
+    internal class Event
     {
         public int Id { get; set; }
         public int SessionId { get; set; }

@@ -5,15 +5,13 @@ using System.Windows.Forms;
 using System.Data;
 using System.Data.Common;
 using System.Data.SqlServerCe;
-using MiveRix.Embedded.Decoding.DecodeComponent;
-using MiveRix.Embedded.Wireless.NetworkAssembly;
 using log4net;
 using BelleVia.PellavanACDataSetTableAdapters;
 using System.Drawing;
 
 namespace BelleVia
 {
-    public class EventsForm : BaseForm
+    internal class EventsForm : BaseForm
     {
         #region Member Variables
         private System.ComponentModel.IContainer components;

@@ -8,7 +8,7 @@ namespace BelleVia {
     using System.Windows.Forms;
     using Terranova.API;
 
-    public class InfoForm : BaseForm {
+    internal class InfoForm : BaseForm {
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.Button buttonSalir;
         private System.Windows.Forms.TextBox textBoxBarcode;
@@ -28,7 +28,7 @@ namespace BelleVia {
         private PictureBox pictureBoxQrAlert;
         private Label labelIdTicket;
         private Label labelIdTicketText;
-        private CustomBorder textBoxBorder;
+        private Ui.Views.ControlBorder textBoxBorder;
         private static global::System.Data.SqlServerCe.SqlCeConnection connection;
         private bool barCodeMode = true;
         private string scanWedgePath = "\\Program Files\\Power Tools\\ScanWedge.exe";
@@ -259,7 +259,7 @@ namespace BelleVia {
             this.initDatabaseConnection();
             this.ShowConnectionMode();
 
-            this.textBoxBorder = new CustomBorder(this.textBoxBarcode);
+            this.textBoxBorder = new Ui.Views.ControlBorder(this.textBoxBarcode);
             this.textBoxBorder.BorderColor = Color.Black;
             this.textBoxBorder.RoundSize = new Size(5, 5);
 

@@ -10,7 +10,7 @@ using System.Xml.Serialization;
 
 namespace BelleVia
 {
-    public partial class InformeForm : BaseForm
+    internal partial class InformeForm : BaseForm
     {
         #region ATTRIBUTES
         /// <summary>

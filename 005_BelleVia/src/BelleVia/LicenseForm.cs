@@ -131,7 +131,7 @@ namespace BelleVia
 
             // The terminal code and laser flag are written only when the device has no internal
             // id. Otherwise txt_device is ignored.
-            if (!Program.checkInternalDeviceId())
+            if (!new DeviceService().TryGetSerialNumber(out _))
             {
                 myKey.SetValue("LaserDevice", "1", Microsoft.Win32.RegistryValueKind.String);
                 myKey.SetValue("DeviceId", txt_device.Text.ToUpper().Trim(), Microsoft.Win32.RegistryValueKind.String);
@@ -159,11 +159,11 @@ namespace BelleVia
                 this.labelStoredLicenseCode.Visible = true;
             }
             
-            if (Program.checkInternalDeviceId())
+            if (new DeviceService().TryGetSerialNumber(out _))
             {
                 this.txt_device.Text = Constant.getDeviceId();
             }
-            else if (Program.checkLaserDeviceRegistry())
+            else if (new Service.RegistryService(new DeviceService()).IsLaserDevice())
             {
                 this.txt_device.Text = Constant.getDeviceId();
 

@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 
 namespace BelleVia
 {
-    public class Promotion
+    internal class Promotion
     {
         public int Id { get; set; }
         public string Name { get; set; }

@@ -1,4 +1,3 @@
-using Entities;
 using log4net;
 using System;
 using System.Text;

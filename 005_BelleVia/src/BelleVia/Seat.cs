@@ -5,7 +5,7 @@ namespace BelleVia
   /// <summary>
   /// One ticket row of the local list; its fields match the columns written by WhitelistUpdater.
   /// </summary>
-  public class Seat
+  internal class Seat
   {
     public string TicketCode { get; set; }
     public Int32 AccesPointId { get; set; }

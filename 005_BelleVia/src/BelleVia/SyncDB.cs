@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.SqlServerCe;
 using log4net;
 using System.Threading;
-using BelleVia.FileLog;
 using System.Text;
 
 namespace BelleVia
