@@ -6,6 +6,9 @@ using BelleVia.Modules;
 using Ninject;
 using TicketServerStandIn;
 
+// The tests share one database file and one display: they run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace BelleVia.Tests
 {
     /// <summary>

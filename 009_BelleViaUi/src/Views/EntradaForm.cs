@@ -155,6 +155,8 @@ namespace BelleVia.Ui.Views
 
             this.labelEvent.Text = eventSessionInfo.Split('_').GetValue(0).ToString();
             this.labelSesion.Text = eventSessionInfo.Split('_').GetValue(1).ToString();
+            // The running total is static; show it again when the screen is opened anew.
+            this.UpdateCounter(0);
 
             #endregion
             // The return value is ignored. The call runs one lookup through the newly opened
