@@ -16,6 +16,7 @@ using Ninject;
 using Terranova.API;
 using TicketServerStandIn;
 using Xunit;
+using static BelleVia.Tests.TestEnvironment;
 
 namespace BelleVia.Tests
 {
@@ -230,17 +231,6 @@ namespace BelleVia.Tests
             return shown == null ? null : shown.Name.Replace("Big", "");
         }
 
-        private static void PressKey(Form form, Keys key)
-        {
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new KeyEventArgs(key) });
-        }
-
-        private static void Click(Control control)
-        {
-            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
-            Application.DoEvents();
-        }
-
         private static int Counter(Form form)
         {
             return int.Parse(Field<Label>(form, "labelCounter").Text);
@@ -280,9 +270,5 @@ namespace BelleVia.Tests
             return DateTime.Now.ToString("yyyy-MM-dd'T'HH:mm:ss");
         }
 
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(owner);
-        }
     }
 }

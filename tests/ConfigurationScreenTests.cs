@@ -11,6 +11,7 @@ using Microsoft.Win32;
 using Ninject;
 using TicketServerStandIn;
 using Xunit;
+using static BelleVia.Tests.TestEnvironment;
 
 namespace BelleVia.Tests
 {
@@ -364,12 +365,6 @@ namespace BelleVia.Tests
                 .Invoke(box, new object[] { new KeyPressEventArgs('\r') });
         }
 
-        private static void PressKey(Form form, Keys key)
-        {
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(form, new object[] { new KeyEventArgs(key) });
-        }
-
         /// <summary>Name of the result picture the screen shows ("Big" suffix dropped), or null.</summary>
         private static string VisibleResult(Form form)
         {
@@ -388,11 +383,6 @@ namespace BelleVia.Tests
         {
             Application.DoEvents();
             return Application.OpenForms.OfType<T>().Except(_formsBefore.OfType<T>()).Single();
-        }
-
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(owner);
         }
 
         private static IEnumerable<Control> Descendants(Control parent)
@@ -431,15 +421,6 @@ namespace BelleVia.Tests
             File.WriteAllLines(path, lines);
             _tempFiles.Add(path);
             return path;
-        }
-
-        private static int FreePort()
-        {
-            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         /// <summary>

@@ -19,6 +19,7 @@ using Ninject;
 using Terranova.API;
 using TicketServerStandIn;
 using Xunit;
+using static BelleVia.Tests.TestEnvironment;
 
 namespace BelleVia.Tests
 {
@@ -289,18 +290,6 @@ namespace BelleVia.Tests
                     using (var command = new SqlCeCommand(row, connection))
                         command.ExecuteNonQuery();
             }
-        }
-
-        private static T Find<T>(Control root, string name) where T : Control
-        {
-            return root.Controls.Find(name, true).OfType<T>().Single();
-        }
-
-        /// <summary>What a tap does; PictureBox has no PerformClick.</summary>
-        private static void Click(Control control)
-        {
-            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
-            Application.DoEvents();
         }
 
         private static string Md5Hex(string text)

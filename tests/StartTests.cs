@@ -12,6 +12,7 @@ using BelleVia.Ui.Views;
 using Ninject;
 using TicketServerStandIn;
 using Xunit;
+using static BelleVia.Tests.TestEnvironment;
 
 namespace BelleVia.Tests
 {
@@ -88,11 +89,6 @@ namespace BelleVia.Tests
                     Assert.Equal(caption, form.Text);
                     form.DialogResult = answer;
                 });
-        }
-
-        private static T Find<T>(Control root, string name) where T : Control
-        {
-            return root.Controls.Find(name, true).OfType<T>().Single();
         }
 
         private static void TypeLicence(LicenseView view, string device, params string[] parts)

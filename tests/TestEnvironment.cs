@@ -1,4 +1,8 @@
+using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using System.Net;
 using System.Net.Sockets;
 using BelleVia.Configuration;
@@ -22,15 +26,47 @@ namespace BelleVia.Tests
             return ApplicationEnvironment.QualifyPath(fileName);
         }
 
-        public static TicketServer StartServer()
+        public static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
+            return port;
+        }
+
+        public static TicketServer StartServer()
+        {
             var server = new TicketServer();
-            server.Start(port, OutputPath("data.txt"), Path.GetTempFileName());
+            server.Start(FreePort(), OutputPath("data.txt"), Path.GetTempFileName());
             return server;
+        }
+
+        public static T Find<T>(Control root, string name) where T : Control
+        {
+            return root.Controls.Find(name, true).OfType<T>().Single();
+        }
+
+        /// <summary>
+        /// A private field of a screen (its controls and state).
+        /// </summary>
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(owner);
+        }
+
+        /// <summary>
+        /// What a tap does; PictureBox has no PerformClick.
+        /// </summary>
+        public static void Click(Control control)
+        {
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
+            Application.DoEvents();
+        }
+
+        public static void PressKey(Form form, Keys key)
+        {
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new KeyEventArgs(key) });
         }
 
         /// <summary>
