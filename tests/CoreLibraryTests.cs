@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Text;
 using System.Threading;
+using BelleVia.Configuration;
 using BelleVia.Data;
 using BelleVia.Data.Initializers;
 using BelleVia.Events;
@@ -58,6 +61,8 @@ namespace BelleVia.Tests
                 kernel.Get<RestClientContext>().Password = "secret";
                 Assert.Equal("Error 500", kernel.Get<IRestClientFactory>().Create().CallRest("validateUser"));
                 Assert.Equal(StatusTypes.Disconnected, statuses[statuses.Count - 1]);
+                // A method without a body is sent too.
+                Assert.Equal("Error: MethodNotAllowed", kernel.Get<IRestClientFactory>().Create().CallRest("validateUser", HttpMethods.OPTIONS));
             }
             using (var kernel = TestEnvironment.CreateKernel())
             {
@@ -67,6 +72,31 @@ namespace BelleVia.Tests
                 var validation = client.CallRestValidate();
                 Assert.NotEqual("OK", validation);
                 Assert.NotEqual("Error 500", validation);
+            }
+        }
+
+        [Fact]
+        public void PutSendsItsBodyAndAnUncompressedReplyIsRead()
+        {
+            int port = TestEnvironment.FreePort();
+            using (var listener = new HttpListener())
+            using (var kernel = TestEnvironment.CreateKernel())
+            {
+                // A server that answers with the body it got, not compressed.
+                listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                listener.Start();
+                listener.BeginGetContext(result =>
+                {
+                    HttpListenerContext ctx = listener.EndGetContext(result);
+                    byte[] body = Encoding.UTF8.GetBytes(new StreamReader(ctx.Request.InputStream).ReadToEnd());
+                    ctx.Response.OutputStream.Write(body, 0, body.Length);
+                    ctx.Response.Close();
+                }, null);
+                foreach (var endpoint in kernel.Get<IApplicationConfiguration>().RestApi.Endpoints)
+                    endpoint.Url = "http://127.0.0.1:" + port + "/api/1.0/proxy/restProxy/";
+                kernel.Get<RestClientContext>().Password = "secret";
+
+                Assert.Equal("ST;20010000000012;364;8", kernel.Get<IRestClientFactory>().Create().CallRest("updateTickets", HttpMethods.PUT, "ST;20010000000012;364;8", "text/plain"));
             }
         }
 
@@ -106,13 +136,32 @@ namespace BelleVia.Tests
         {
             using (var kernel = KernelWithValidatedTicket(_server))
             {
+                // A ticket the server does not send back down keeps what only this terminal has.
+                TestEnvironment.Sql("INSERT INTO ca_localidad VALUES ('20010000000099', 364, 101, 2001, 7, 3, 'Palco', 'A', '2', 8, '2030-01-01T20:31:00', '1331930051', 0)");
                 kernel.Get<SyncDB>().executeSync();
 
                 Assert.Contains(";1331930051;20010000000012;364;8;", File.ReadAllText(_server.LogFile));
                 Assert.Equal(1L, System.Convert.ToInt64(TestEnvironment.Sql("SELECT updateR2 FROM ca_localidad WHERE idLocalidad = @p0", "20010000000012")));
+                Assert.Equal(1L, System.Convert.ToInt64(TestEnvironment.Sql("SELECT updateR2 FROM ca_localidad WHERE idLocalidad = @p0", "20010000000099")));
+                Assert.Equal("Palco", TestEnvironment.Sql("SELECT nombreSector FROM ca_localidad WHERE idLocalidad = @p0", "20010000000099"));
                 // The session's other tickets come down from the server.
                 Assert.Equal(1L, System.Convert.ToInt64(TestEnvironment.Sql("SELECT estado FROM ca_localidad WHERE idLocalidad = @p0", "20010000000011")));
                 Assert.NotNull(TestEnvironment.Sql("SELECT fecha FROM ca_registro WHERE idRegistro = 1"));
+            }
+        }
+
+        [Fact]
+        public void AFailedStoreLeavesTheReceiveDateForTheNextPass()
+        {
+            using (var kernel = KernelWithValidatedTicket(_server))
+            {
+                TestEnvironment.Sql("INSERT INTO ca_evento VALUES (101, 2002, '2030-01-03T18:00:00', 'Concierto', 'Tarde')");
+                // The first session's new tickets cannot be stored; the second session's can.
+                TestEnvironment.Sql("CREATE TRIGGER lleno BEFORE INSERT ON ca_localidad WHEN NEW.idSesion = 2001 BEGIN SELECT RAISE(ABORT, 'lleno'); END");
+
+                kernel.Get<SyncDB>().executeSync();
+
+                Assert.Null(TestEnvironment.Sql("SELECT fecha FROM ca_registro WHERE idRegistro = 1"));
             }
         }
 

@@ -127,9 +127,8 @@ namespace BelleVia
                 string strResponseStatusCode = string.Empty;
                 try
                 {
-                    // Only POST writes a body; PUT still sets ContentLength from data but sends
-                    // nothing, so such a request fails.
-                    if (httpMethod == HttpMethods.POST)
+                    // POST and PUT write the body whose length CreateRequest declared.
+                    if (httpMethod == HttpMethods.POST || httpMethod == HttpMethods.PUT)
                     {
                         using (var streamWriter = new StreamWriter(req.GetRequestStream()))
                         {
@@ -142,7 +141,10 @@ namespace BelleVia
                     strResponseStatusCode = response.StatusCode.ToString();
                     using (var responseStream = response.GetResponseStream())
                     {
-                        using (var props = new GZipStream(responseStream, CompressionMode.Decompress))
+                        // Decoded as the Content-Encoding header says: gzip, deflate or none.
+                        string encoding = (response.ContentEncoding ?? string.Empty).ToLower();
+                        using (Stream props = encoding.Contains("gzip") ? new GZipStream(responseStream, CompressionMode.Decompress)
+                            : encoding.Contains("deflate") ? new DeflateStream(responseStream, CompressionMode.Decompress) : responseStream)
                         {
                             using (var reader = new StreamReader(props))
                             {
@@ -170,6 +172,8 @@ namespace BelleVia
                             strResponseStatusCode = "Error 500";
                         else
                             strResponseStatusCode = string.Format("Error: {0}", ((HttpWebResponse)webEx.Response).StatusCode.ToString());
+                        // The error response holds the connection until it is closed.
+                        webEx.Response.Close();
                     }
                     _eventBus.Trigger<StatusChangedEventData>(new StatusChangedEventData((StatusTypes.Disconected)));
                 }
@@ -200,7 +204,7 @@ namespace BelleVia
             if (userName!=null)
                 req.Headers.Add("OB_User", userName);
             // The 30-second timeout and the body length apply only to methods that carry a body; a
-            // null data here throws.
+            // null data counts as an empty body.
             if(method != HttpMethods.GET && method != HttpMethods.DELETE)
             {
                 req.ContentType = contentType;
@@ -208,7 +212,7 @@ namespace BelleVia
                 req.AllowWriteStreamBuffering = true;
                 // Length counts UTF-8 bytes, e.g. "é" is 2, matching StreamWriter's default UTF-8
                 // encoding without a preamble.
-                req.ContentLength = Encoding.UTF8.GetByteCount(data);
+                req.ContentLength = Encoding.UTF8.GetByteCount(data ?? string.Empty);
           }else
            {
                 req.ContentLength =  0;

@@ -16,6 +16,7 @@ namespace BelleVia.Configuration
         public SynchronizationConfigurationElement Synchronization { get; set; }
         public GlobalizationConfigurationElement Globalization { get; set; }
         public ConnectionConfigurationElement Connection { get; set; }
+        public DatabaseConfigurationElement Database { get; set; }
 
         public void Load(string fileName)
         {
@@ -27,6 +28,7 @@ namespace BelleVia.Configuration
                 Synchronization = loaded.Synchronization;
                 Globalization = loaded.Globalization;
                 Connection = loaded.Connection;
+                Database = loaded.Database;
             }
         }
 

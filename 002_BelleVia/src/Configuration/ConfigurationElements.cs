@@ -77,4 +77,13 @@ namespace BelleVia.Configuration
         [XmlAttribute]
         public int Timeout { get; set; }
     }
+
+    /// <summary>
+    /// The local database, PellavanAC.sdf next to the program.
+    /// </summary>
+    public class DatabaseConfigurationElement
+    {
+        [XmlAttribute]
+        public string Password { get; set; }
+    }
 }

@@ -7,6 +7,7 @@ namespace BelleVia.Configuration
         SynchronizationConfigurationElement Synchronization { get; }
         GlobalizationConfigurationElement Globalization { get; }
         ConnectionConfigurationElement Connection { get; }
+        DatabaseConfigurationElement Database { get; }
         void Save(string fileName);
     }
 }

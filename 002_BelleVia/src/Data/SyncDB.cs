@@ -115,7 +115,7 @@ namespace BelleVia.Data
             lock (_locker)
             {
                 SqlCeConnection databaseConnection = new SqlCeConnection
-                        ("Data source=" + Utils.ApplicationPath + "\\PellavanAC.sdf;Password=some-pass11;Persist Security Info=True");
+                        ("Data source=" + Utils.ApplicationPath + "\\PellavanAC.sdf;Password=" + _applicationConfiguration.Database.Password + ";Persist Security Info=True");
                 
                 try
                 {
@@ -190,7 +190,7 @@ namespace BelleVia.Data
                         String response = _restClientFactory.Create().CallRest("session/" + myEvent.SessionId + "/changedTickets?excludeSelfValidations=" + Boolean.TrueString + "&updatedFrom=" + data, HttpMethods.GET,null,null);
 
                         //comprobamos la respuesta
-                        if (!response.StartsWith("Error"))
+                        if (response != null && !response.StartsWith("Error"))
                         {
                             //trataar fichero (parsear)
                             FileContent fc = parseResponse(response);
@@ -198,7 +198,8 @@ namespace BelleVia.Data
                             //almacenar información en bd
                             storeTickets(databaseConnection, fc);
                             // lastUpdateTime now holds the TR time from this session's response,
-                            // so each successful session moves fechaRecepcion forward.
+                            // so each successful session moves fechaRecepcion forward; a failed
+                            // store throws, and the pass ends before a later session moves it.
                             setLastUpdateTime(databaseConnection, "fechaRecepcion", lastUpdateTime);
                         }
                     }
@@ -521,8 +522,8 @@ namespace BelleVia.Data
         }
 
         /// <summary>
-        /// Upserts the parsed events and seats by primary key. On failure it closes the connection,
-        /// so any later step in the same pass fails too.
+        /// Upserts the parsed events and seats by primary key. On failure it closes the connection
+        /// and rethrows, so the pass stops there.
         /// </summary>
         private void storeTickets(SqlCeConnection databaseConnection, FileContent fc)
         {
@@ -609,6 +610,7 @@ namespace BelleVia.Data
                 {
                     databaseConnection.Close();
                 }
+                throw;
             }
         }
 
@@ -647,7 +649,8 @@ namespace BelleVia.Data
 
         /// <summary>
         /// Marks uploaded seats as sent: this terminal's id goes in the terminal field and updateR2
-        /// becomes 1. Seats no longer in ca_localidad are skipped.
+        /// becomes 1; promotion, discount, sector, row and column, which the upload does not read,
+        /// keep the values stored. Seats no longer in ca_localidad are skipped.
         /// </summary>
         private void updateTicketResponse(SqlCeConnection databaseConnection, List<Seat> updatedR2Seats)
         {
@@ -666,7 +669,8 @@ namespace BelleVia.Data
                             if (resultSet.Seek(DbSeekOptions.FirstEqual, s.TicketCode))
                             {
                                 resultSet.Read();
-                                resultSet.SetValues(s.TicketCode, s.AccesPointId, s.EventId, s.SessionId, s.PromotionId, s.DiscountId, s.Sector, s.Row, s.Column, s.Status, s.LastUpdate, _deviceService.getDeviceId(), 1);
+                                resultSet.SetValues(s.TicketCode, s.AccesPointId, s.EventId, s.SessionId, resultSet.GetValue(resultSet.GetOrdinal("idPromocion")), resultSet.GetValue(resultSet.GetOrdinal("idDescuento")),
+                                    resultSet.GetValue(resultSet.GetOrdinal("nombreSector")), resultSet.GetValue(resultSet.GetOrdinal("fila")), resultSet.GetValue(resultSet.GetOrdinal("columna")), s.Status, s.LastUpdate, _deviceService.getDeviceId(), 1);
                                 resultSet.Update();
                             }
                         }
