@@ -62,6 +62,37 @@ namespace BelleVia.Tests
         }
 
         [Fact]
+        public void Camera_reports_the_library_revision()
+        {
+            var camera = new Cam(IntPtr.Zero, null, null);
+            var revision = new StringBuilder(64);
+            try {
+                camera.GetDllRevision(revision);
+            } finally {
+                camera.Dispose();
+            }
+            Assert.Equal("CameraAPI stand-in 1.0", revision.ToString());
+        }
+
+        [Fact]
+        public void Camera_without_flash_still_stops_and_shuts_down_on_dispose()
+        {
+            string exm = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".exm");
+            File.WriteAllText(exm, "[Still]\nFlash=0\n");
+            try {
+                var camera = new Cam(IntPtr.Zero, new StringBuilder(exm), new StringBuilder("Still"));
+                camera.StartPreview();
+                var ex = Assert.Throws<Cam.CamResultException>(() => camera.Dispose()); // flash off is refused
+                Assert.Equal("Function is not supported : RC=camResultErrUnsupported", ex.Message);
+                Assert.False(camera.InPreview);
+                Assert.Throws<Cam.CamResultException>(() => camera.TriggerFocus());
+                Assert.Equal(Cam.CamResult.camResultErrNotconnected, camera.ResultCode); // shut down
+            } finally {
+                File.Delete(exm);
+            }
+        }
+
+        [Fact]
         public void Decoder_keeps_the_configuration_written_to_it()
         {
             var decoder = new SD();

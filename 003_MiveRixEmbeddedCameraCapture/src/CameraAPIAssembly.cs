@@ -120,7 +120,7 @@ namespace MiveRix.Embedded.CameraCapture {
 		#region "DLL Imports"
 		// File: camapi.h
 		[DllImport(CameraAPIAssembly.DLL ,EntryPoint="camGetDllRevision", CharSet=CharSet.Unicode)]
-		private static extern CamResult CamGetDllRevision([In] StringBuilder Revision);
+		private static extern CamResult CamGetDllRevision([Out] StringBuilder Revision);
 		[DllImport(CameraAPIAssembly.DLL ,EntryPoint="camGetCameraID", CharSet=CharSet.Unicode)]
 		private static extern CamResult CamGetCameraID([In] IntPtr CamerID);
 		[DllImport(CameraAPIAssembly.DLL ,EntryPoint="camInit", CharSet=CharSet.Unicode)]
@@ -723,12 +723,15 @@ namespace MiveRix.Embedded.CameraCapture {
             try {
                 if (Disposing)
                 {
-                    // The order on disposal is: flash off, then stop preview, then shut down. If
-                    // an earlier step throws, the later ones are skipped and the exception reaches
-                    // the caller.
-                    SetProperty(CamPropertyType.camFlashEx, (int)CamFlashMode.camFlashOff, (int)CamPropertyFlag.camManual);
-                    StopPreview();
-                    ShutDown();
+                    // The order on disposal is: flash off, then stop preview, then shut down. The
+                    // preview is stopped and the camera shut down even when flash off throws, as on
+                    // a module without flash; the exception then reaches the caller.
+                    try {
+                        SetProperty(CamPropertyType.camFlashEx, (int)CamFlashMode.camFlashOff, (int)CamPropertyFlag.camManual);
+                    } finally {
+                        StopPreview();
+                        ShutDown();
+                    }
                 }
             } catch (System.Exception) {
                 throw;

@@ -3,8 +3,10 @@
  * Mono probes for DllImport("CameraAPI.dll"). It holds only the entry points the wrapper imports.
  * There is no camera: it keeps the resolution and properties it is given, reports the media type and
  * one blank frame when the preview starts, and a snap writes a blank (white) 24-bit BMP of the chosen
- * resolution to the file asked for (a caption is not drawn: there is no font here). Strings arrive as
- * UTF-16 (CharSet.Unicode). Results are the wrapper's CamResult values. */
+ * resolution to the file asked for (a caption is not drawn: there is no font here). A "Flash=0" line
+ * in the EXM file's section of the profile named at init tells of a module without flash, whose flash
+ * properties are refused. Strings arrive as UTF-16 (CharSet.Unicode). Results are the wrapper's
+ * CamResult values. */
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -12,13 +14,13 @@
 
 enum { OK, ERR_NOTCONNECTED, ERR_DRIVER, ERR_PARAMETER, ERR_UNSUPPORTED, ERR_LOAD_EXMFILE,
        ERR_PROFILE, ERR_MEMORY, ERR_NOIMAGE, ERR_NORESPONSE, ERR_GENERALFAULT };
-enum { CAM_AUTO = 1, CAM_MANUAL = 2, FOCUS_MODE = 213, FOCUS_TRIGGER = 2 };
+enum { CAM_AUTO = 1, CAM_MANUAL = 2, FLASH = 16, FOCUS_MODE = 213, FOCUS_TRIGGER = 2, FLASH_EX = 214 };
 
 typedef void (*frame_cb)(void *buf, int len, int height, int width, int stride);
 typedef void (*media_cb)(int height, int width, int size, int stride);
 
 static const int res_w[] = { 320, 640, 800, 1600 }, res_h[] = { 240, 480, 600, 1200 };
-static int inited, previewing, res;
+static int inited, previewing, res, no_flash;
 static void *events_window;
 static frame_cb on_frame;
 static media_cb on_media;
@@ -81,15 +83,24 @@ int camGetCameraID(int *id)
     return OK;
 }
 
-/* The EXM file, when one is named, must be there to be read. */
+/* The EXM file, when one is named, must be there to be read; the profile names its section. */
 int camInit(void *hwnd, const uint16_t *ini_file, const uint16_t *profile)
 {
-    char path[4096];
-    (void)hwnd; (void)profile;
+    char path[4096], section[260] = "[", line[512];
+    int in_section = 0;
+    (void)hwnd;
     utf8(ini_file, path, sizeof path);
+    utf8(profile, section + 1, sizeof section - 2);
+    strcat(section, "]");
+    no_flash = 0;
     if (path[0]) {
         FILE *f = fopen(path, "rb");
         if (!f) return ERR_LOAD_EXMFILE;
+        while (fgets(line, sizeof line, f)) {
+            line[strcspn(line, "\r\n")] = 0;
+            if (line[0] == '[') in_section = strcmp(line, section) == 0;
+            else if (in_section && strcmp(line, "Flash=0") == 0) no_flash = 1;
+        }
         fclose(f);
     }
     inited = 1; previewing = 0; res = 0;
@@ -168,6 +179,7 @@ int camSetProperty(int p, int value, int flags)
 {
     if (!inited) return ERR_NOTCONNECTED;
     if (!valid_prop(p) || (flags != CAM_AUTO && flags != CAM_MANUAL)) return ERR_PARAMETER;
+    if (no_flash && (p == FLASH || p == FLASH_EX)) return ERR_UNSUPPORTED;
     props[p].set = 1; props[p].value = value; props[p].flags = flags;
     return OK;
 }
