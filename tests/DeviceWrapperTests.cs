@@ -163,6 +163,51 @@ namespace BelleVia.Tests
         }
 
         [Fact]
+        public void Decoder_instances_keep_their_own_handle_and_events()
+        {
+            SD first = new SD(), second = new SD();
+            int firstProgress = 0, secondProgress = 0;
+            first.SDProgressEvent += (s, e) => firstProgress++;
+            second.SDProgressEvent += (s, e) => secondProgress++;
+            byte[] image = new byte[100 * 64];
+            GCHandle pinned = GCHandle.Alloc(image, GCHandleType.Pinned);
+            try {
+                first.SDCreate();
+                second.SDCreate();
+                second.SDSet((uint)SD.ImageProperty.IMAGE_POINTER, pinned.AddrOfPinnedObject());
+                second.SDSet((uint)SD.ImageProperty.IMAGE_WIDTH, 100);
+                second.SDSet((uint)SD.ImageProperty.IMAGE_HEIGHT, 64);
+                second.SDDecode();
+                first.Dispose(); // the second is still in use
+                second.SDDecode();
+            } finally {
+                first.Dispose();
+                second.Dispose();
+                pinned.Free();
+            }
+            Assert.Equal(0, firstProgress);
+            Assert.Equal(2, secondProgress); // one band each decode
+        }
+
+        [Fact]
+        public void Decoder_raises_no_result_when_the_result_cannot_be_read()
+        {
+            var decoder = new SD();
+            int results = 0;
+            decoder.SDResultEvent += (s, e) => results++;
+            decoder.SDCreate();
+            try {
+                // As the library calls it; this decoder has no result, so reading its length fails.
+                var call = typeof(SD).GetMethod("ResultCallback", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                var ex = Assert.Throws<System.Reflection.TargetInvocationException>(() => call.Invoke(decoder, new object[] { decoder.Handle }));
+                Assert.Equal(SD.ResultCodes.ERR_UNKNOWN_PROPERTY, ((SDDecodeException)ex.InnerException).ResultCode);
+            } finally {
+                decoder.Dispose();
+            }
+            Assert.Equal(0, results);
+        }
+
+        [Fact]
         public void Decoder_failing_call_raises_the_library_error()
         {
             var decoder = new SD();

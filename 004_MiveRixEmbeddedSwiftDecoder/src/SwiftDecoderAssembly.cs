@@ -11,7 +11,7 @@ namespace MiveRix.Embedded.SwiftDecoder
     public delegate void SDStatusCallbackDelegate(IntPtr Handle, int Status);
 
     // Library Handle.
-    internal static IntPtr m_SDHandle = IntPtr.Zero;
+    internal IntPtr m_SDHandle = IntPtr.Zero;
     // Count results returned through the result delegate in case more than one result is returned.
     internal static int m_SDResultCount = 0;
 
@@ -77,7 +77,7 @@ namespace MiveRix.Embedded.SwiftDecoder
     // Library handle.
     public IntPtr Handle {
       get {
-        // The value is static, so every instance reports the same handle.
+        // Each instance reports its own handle.
         return m_SDHandle;
       }
     } // Handle property.
@@ -169,7 +169,7 @@ namespace MiveRix.Embedded.SwiftDecoder
     protected virtual void OnSDResultEvent(SDResultEventArgs e) {
       if (SDResultEvent != null) {
         // Handlers run inside the library's result callback. An exception from a handler skips
-        // nothing, since the counter reset follows in the same finally block.
+        // nothing, since the counter reset follows in the callback's finally block.
         SDResultEvent(this, e);
       } // if SDResultEvent != null.
     } // OnSDResultEvent.
@@ -415,7 +415,7 @@ namespace MiveRix.Embedded.SwiftDecoder
     public const UInt32 PROP_RESULT_MODIFIER_EX = 0x40007019;
     public const UInt32 PROP_RESULT_2D_MODULESX = 0x40007020;
     public const UInt32 PROP_RESULT_2D_MODULESY = 0x40007021;
-    public const UInt32 PROP_RESULT_FRAME_ID = 0x40007021;
+    public const UInt32 PROP_RESULT_FRAME_ID = 0x40007022;
 
     // Possible progress return values.
     public enum PDPhase : int {
@@ -657,9 +657,8 @@ namespace MiveRix.Embedded.SwiftDecoder
       try {
         // Need to setup library in case handle is created or recreated.
         if (m_SDHandle == IntPtr.Zero) {
-          // This block runs only when no handle exists. Because the handle is static, a later
-          // instance skips it and registers no callbacks of its own, so the library keeps calling
-          // the delegates of the instance that created the handle.
+          // This block runs only when this instance holds no handle. Each instance creates its own
+          // handle and registers its own callbacks on it.
           m_SDHandle = Create();
           // Setup delegates to get decode result callbacks.
           if (m_SDHandle != IntPtr.Zero) {
@@ -707,7 +706,7 @@ namespace MiveRix.Embedded.SwiftDecoder
 
     public void SDDecode() {
 
-      // This uses the static handle without checking it, so it relies on SDCreate having
+      // This uses the instance's handle without checking it, so it relies on SDCreate having
       // succeeded.
       try {
         // Decode the image sent thru property IMAGE_POINTER.
@@ -807,21 +806,20 @@ namespace MiveRix.Embedded.SwiftDecoder
 
       try {
         try {
+          SDProgress = new SDProgressEventArgs(Handle);
           // Cancel further decoding once a result has been returned.
           if (m_SDResultCount >= 1) {
             // m_SDResultCount is reset at the end of every result callback, so this cancel request
             // is sent only while a result callback is still in progress.
             SDSet((UInt32)SwiftDecoderAssembly.ProgressProperty.PROP_PROGRESS_CANCEL, (int)SwiftDecoderAssembly.ProgressValue.PROGRESS_CANCEL);
           } // if m_SDResultCount >= 1.
-          SDProgress = new SDProgressEventArgs(Handle);
         } // try.
         catch (System.Exception) {
           throw;
         } // catch.
       } // try.
       finally {
-        // Raised even when the cancel request throws, carrying the previous progress arguments, or
-        // null the first time.
+        // Raised even when the cancel request throws, carrying this call's progress arguments.
         OnSDProgressEvent(SDProgress);
       } // finally.
     } // ProgressCallback.
@@ -855,16 +853,15 @@ namespace MiveRix.Embedded.SwiftDecoder
           }
 
           SDResult = new SDResultEventArgs(Handle, CodeType, Len, Result, SymbolEx);
+          OnSDResultEvent(SDResult);
         } // try.
         catch (System.Exception) {
           throw;
         } // catch.
       } // try.
       finally {
-        // This runs even when a read above throws. The event then carries the previous callback's
-        // arguments, or null if none has completed, and the exception continues out of the
-        // callback. The counter is reset either way.
-        OnSDResultEvent(SDResult);
+        // This runs even when a read above throws. No event is raised then, and the exception
+        // continues out of the callback. The counter is reset either way.
         // Reset result counter.
         m_SDResultCount = 0;
       } // finally.
