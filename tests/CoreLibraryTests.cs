@@ -156,8 +156,8 @@ namespace BelleVia.Tests
             using (var kernel = KernelWithValidatedTicket(_server))
             {
                 TestEnvironment.Sql("INSERT INTO ca_evento VALUES (101, 2002, '2030-01-03T18:00:00', 'Concierto', 'Tarde')");
-                // The first session's new tickets cannot be stored; the second session's can.
-                TestEnvironment.Sql("CREATE TRIGGER lleno BEFORE INSERT ON ca_localidad WHEN NEW.idSesion = 2001 BEGIN SELECT RAISE(ABORT, 'lleno'); END");
+                // The first session's tickets are stored; the second session's cannot be.
+                TestEnvironment.Sql("CREATE TRIGGER lleno BEFORE INSERT ON ca_localidad WHEN NEW.idSesion = 2002 BEGIN SELECT RAISE(ABORT, 'lleno'); END");
 
                 kernel.Get<SyncDB>().executeSync();
 

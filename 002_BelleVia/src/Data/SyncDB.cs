@@ -197,12 +197,12 @@ namespace BelleVia.Data
                             logger.Info("Entradas descargadas: " + fc.Asientos.Count);
                             //almacenar información en bd
                             storeTickets(databaseConnection, fc);
-                            // lastUpdateTime now holds the TR time from this session's response,
-                            // so each successful session moves fechaRecepcion forward; a failed
-                            // store throws, and the pass ends before a later session moves it.
-                            setLastUpdateTime(databaseConnection, "fechaRecepcion", lastUpdateTime);
                         }
                     }
+                    // lastUpdateTime now holds the TR time of the last session stored; a failed
+                    // store throws and ends the pass, so fechaRecepcion moves only when every
+                    // session's tickets were stored.
+                    setLastUpdateTime(databaseConnection, "fechaRecepcion", lastUpdateTime);
 
                 }
                 catch (Exception e)
