@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using BelleVia.Data;
 using BelleVia.Data.Initializers;
@@ -113,6 +114,35 @@ namespace BelleVia.Tests
                 // The session's other tickets come down from the server.
                 Assert.Equal(1L, System.Convert.ToInt64(TestEnvironment.Sql("SELECT estado FROM ca_localidad WHERE idLocalidad = @p0", "20010000000011")));
                 Assert.NotNull(TestEnvironment.Sql("SELECT fecha FROM ca_registro WHERE idRegistro = 1"));
+            }
+        }
+
+        [Fact]
+        public void EarlierSyncSendsEachSessionUnderItsEventLineAndMarksTheSentSeatsOnly()
+        {
+            using (var kernel = KernelWithValidatedTicket(_server))
+            {
+                TestEnvironment.Sql("INSERT INTO ca_evento VALUES (101, 2002, '2030-01-03T18:00:00', 'Concierto', 'Tarde')");
+                TestEnvironment.Sql("INSERT INTO ca_localidad VALUES ('20020000000022', 364, 101, 2002, NULL, 3, 'Platea', 'A', '2', 8, '2030-01-03T17:30:00', '1331930051', 0)");
+                // The earlier, static SyncDB of 005 (internal). Its REST call needs the earlier
+                // resources, which are not here, so the steps of a pass are run one by one: the
+                // upload is built, then the sent seats are marked as after an OK.
+                System.Type earlierSync = typeof(REST).Assembly.GetType("BelleVia.SyncDB");
+                using (var connection = new System.Data.SqlServerCe.SqlCeConnection("Data Source=" + TestEnvironment.OutputPath("PellavanAC.sdf")))
+                {
+                    connection.Open();
+                    string message = (string)earlierSync.GetMethod("getLocalDatabaseBlacklist", BindingFlags.NonPublic | BindingFlags.Static)
+                        .Invoke(null, new object[] { connection, System.DateTime.Now });
+                    Assert.Contains("EV;101;2001;;;\nST;20010000000012;", message);
+                    Assert.Contains("EV;101;2002;;;\nST;20020000000022;", message);
+
+                    earlierSync.GetMethod("updateTicketResponse", BindingFlags.NonPublic | BindingFlags.Static)
+                        .Invoke(null, new[] { connection, earlierSync.GetField("seatsUpdated", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null) });
+                }
+
+                Assert.Equal(2L, System.Convert.ToInt64(TestEnvironment.Sql("SELECT COUNT(*) FROM ca_localidad WHERE updateR2 = 1")));
+                Assert.Equal("Platea", TestEnvironment.Sql("SELECT nombreSector FROM ca_localidad WHERE idLocalidad = @p0", "20010000000012"));
+                Assert.Equal(3L, System.Convert.ToInt64(TestEnvironment.Sql("SELECT idDescuento FROM ca_localidad WHERE idLocalidad = @p0", "20020000000022")));
             }
         }
 

@@ -221,11 +221,14 @@ namespace BelleVia
                                             logger.Debug("Fecha localidad: " + fechaModificacion + " y fecha envio: " + fechaUltimoEnvio);
                                             Seat localidad = new Seat(eventoActual, sesionActual, idPuntoAcceso, idLocalidad, estado, fechaActualizacion);
                                             listaAsientos.Add(localidad);
-                                            // The message carries one EV line, so it takes the
-                                            // event and session of the last qualifying row, even
-                                            // if earlier rows belong to other sessions.
-                                            idEvento = eventoActual;
-                                            idSesion = sesionActual;
+                                            // The first EV line takes the event and session of
+                                            // the first qualifying row; createMessage adds another
+                                            // wherever a later row's session differs.
+                                            if (listaAsientos.Count == 1)
+                                            {
+                                                idEvento = eventoActual;
+                                                idSesion = sesionActual;
+                                            }
                                     }
                                 }
                             }
@@ -500,7 +503,8 @@ namespace BelleVia
         }
 
         /// <summary>
-        /// Builds the plain text upload as a TR header, one EV line, then one ST line per seat. For
+        /// Builds the plain text upload as a TR header, then an EV line before the seats of each
+        /// session, one ST line per seat. For
         /// example, a seat with code A1, access point 3 and status 8 gives
         /// "ST;A1;3;8;&lt;date&gt;;;;;;". The trailing empty fields keep the same field count as
         /// downloaded ST lines.
@@ -517,6 +521,12 @@ namespace BelleVia
             result.Append(evLine).Append('\n');
             foreach (Seat localidad in asientosValidados)
             {
+                if (localidad.EventId != idEvento || localidad.SessionId != idSesion)
+                {
+                    idEvento = localidad.EventId;
+                    idSesion = localidad.SessionId;
+                    result.Append("EV;").Append(idEvento).Append(";").Append(idSesion).Append(";;;").Append('\n');
+                }
                 StringBuilder stLine = new StringBuilder();
                 stLine.Append("ST;");
                 stLine.Append(localidad.TicketCode).Append(";");
@@ -549,7 +559,10 @@ namespace BelleVia
                             {
                                 results.Read();
 
-                                results.SetValues(localidad.TicketCode, localidad.AccesPointId, localidad.EventId, localidad.SessionId, localidad.PromotionId, localidad.DiscountId, localidad.Sector, localidad.Row, localidad.Column, localidad.Status, localidad.LastUpdate, Constant.getDeviceId(), 1);
+                                // Only these two columns: the seat was read without its
+                                // promotion, discount, sector, row and column.
+                                results.SetString(results.GetOrdinal("terminalAct"), Constant.getDeviceId());
+                                results.SetInt32(results.GetOrdinal("updateR2"), 1);
                                 results.Update();
                             }
                         }
