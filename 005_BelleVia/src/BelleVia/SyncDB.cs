@@ -128,6 +128,7 @@ namespace BelleVia
                     }
 
                     // Por cada uno de los eventos de la BD, hay que obtener los tickets modificados
+                    bool guardadas = true;
                     foreach (Event e in listEventos)
                     {
                         // Each session is asked only for changes since the last stored receive
@@ -138,11 +139,14 @@ namespace BelleVia
                         {
                             FileContent fc = parseResponse(response);
                             logger.Info("Entradas descargadas: " + fc.Asientos.Count);
-                            storeTickets(databaseConnection, fc);
-                            // Al final de cada consulta, se escribe en el registro todas las localidades que se han insertado o actualizado, la fecha en la que se han descargado, no en la que se ha realizado la consulta de update
-                            setLastUpdateTime(databaseConnection, Constant.FechaRecepcion, lastUpdateTime);
+                            guardadas = storeTickets(databaseConnection, fc) && guardadas;
                         }
 
+                    }
+                    // Al final de las consultas, si se han guardado todas, se escribe en el registro la fecha en la que se han descargado, no en la que se ha realizado la consulta de update. Si alguna falla, la fecha no avanza y la siguiente pasada las vuelve a pedir
+                    if (guardadas)
+                    {
+                        setLastUpdateTime(databaseConnection, Constant.FechaRecepcion, lastUpdateTime);
                     }
                 }
                 catch(Exception ex)
@@ -414,10 +418,10 @@ namespace BelleVia
         }
 
         /// <summary>
-        /// Upserts events by (event, session) and seats by ticket code. On failure it closes the
-        /// connection, so the remaining calls in the same pass fail too.
+        /// Upserts events by (event, session) and seats by ticket code, and returns whether all were
+        /// stored. On failure it closes the connection; the next call opens it again.
         /// </summary>
-        private static void storeTickets(SqlCeConnection databaseConnection, FileContent fc)
+        private static bool storeTickets(SqlCeConnection databaseConnection, FileContent fc)
         {
             try
             {
@@ -491,6 +495,7 @@ namespace BelleVia
                         }
                     }
                 }
+                return true;
             }
             catch(Exception ex)
             {
@@ -499,6 +504,7 @@ namespace BelleVia
                 {
                     databaseConnection.Close();
                 }
+                return false;
             }
         }
 
