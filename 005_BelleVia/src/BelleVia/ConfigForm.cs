@@ -332,7 +332,7 @@ namespace BelleVia
                                         break;
                                     // Localidades
                                     case (Constant.LineType.ST):
-                                        Seat seat = new Seat();
+                                        Seat seat = new Seat { EventId = lastEventId, SessionId = lastSessionId };
                                         seat.TicketCode = elementos[1];
                                         seat.AccesPointId = Convert.ToInt32(elementos[2]);
                                         seat.Status = Convert.ToInt32(elementos[3]);
