@@ -122,12 +122,12 @@ namespace BelleVia
                     "¿Quiere continuar?", "Borrar datos y cargar archivo", MessageBoxButtons.YesNo,
                     MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
             {
-                removeDatabaseData();
-                loadFile();
+                if (removeDatabaseData())
+                    loadFile();
             }
         }
 
-        private void removeDatabaseData()
+        private bool removeDatabaseData()
         {
             int deleteElements = 6; // Contando la tabla de envío, hay que borrar del seis elementos de la BD.
             // There are six delete statements. With the default Maximum of 100, each one adds
@@ -182,14 +182,15 @@ namespace BelleVia
                     counter++;
                     IncrementProgressBar(proporcion, counter);
                 }
+                return true;
             }
             catch (Exception e)
             {
                 MessageBox.Show("Error al conectar a BD: " + e.Message);
-                // The original exception is rethrown after the message. When the load starts from
-                // buttonCargar_Click, this leaves the handler without reaching Exit. When it
-                // starts from button1_Click, loadFile is skipped.
-                throw new Exception(e.ToString(), e);
+                // False after the message. When the load starts from buttonCargar_Click, the form
+                // then returns to EventsForm without fetching any session. When it starts from
+                // button1_Click, loadFile is skipped.
+                return false;
             }
         }
 
@@ -830,7 +831,11 @@ namespace BelleVia
                     DateTime ini = DateTime.Now;
                     // The database is emptied once, before any session is fetched, so the selected
                     // sessions accumulate instead of replacing one another.
-                    removeDatabaseData();
+                    if (!removeDatabaseData())
+                    {
+                        Exit();
+                        return;
+                    }
                     logger.Info("removeDatabase tiempo: " + (DateTime.Now - ini));
                     foreach (int idSesion in idSesionesSeleccionadas)
                     {
