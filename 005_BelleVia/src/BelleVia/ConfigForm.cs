@@ -840,10 +840,15 @@ namespace BelleVia
                     foreach (int idSesion in idSesionesSeleccionadas)
                     {
                         // Each selected session is fetched, parsed and stored in turn. A null
-                        // response would throw when its length is logged.
+                        // response is shown as an error, and the next session follows.
                         StringBuilder url = new StringBuilder("session/").Append(idSesion).Append("/tickets");
                         ini = DateTime.Now;
                         responseSessions = REST.CallRest(url.ToString(), HttpMethods.GET, null, null);
+                        if (responseSessions == null)
+                        {
+                            MessageBox.Show("Error en la carga del evento", "ERROR");
+                            continue;
+                        }
                         logger.Info("/tickets length: " + responseSessions.Length);
                         logger.Info("/tickets tiempo: " + (DateTime.Now - ini));
                         ini = DateTime.Now;
