@@ -199,7 +199,7 @@ namespace BelleVia
             // Load file
             OpenFileDialog openFileDialog1 = new OpenFileDialog();
 
-            openFileDialog1.InitialDirectory = Environment.SpecialFolder.MyDocuments.ToString();
+            openFileDialog1.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
             openFileDialog1.Filter = "DAT Files (*.dat)|*.dat";
             openFileDialog1.FilterIndex = 1;
 
@@ -414,6 +414,12 @@ namespace BelleVia
                 {
                     logger.Error("ERROR en carga de archivo", e);
                     MessageBox.Show("ERROR en carga de archivo");
+                }
+                finally
+                {
+                    if (tableValidatedSeat != null) tableValidatedSeat.Dispose();
+                    if (tableGate != null) tableGate.Dispose();
+                    if (tableEvent != null) tableEvent.Dispose();
                 }
             }
         }
