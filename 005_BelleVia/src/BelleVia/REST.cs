@@ -74,9 +74,13 @@ namespace BelleVia
                 {
                     Stream receiveStream = response.GetResponseStream();
                     logger.Info("gzip length: " + response.ContentLength);
-                    // The body is always decoded as gzip whatever the response headers say. The
-                    // length logged above is the compressed size.
-                    receiveStream = new GZipStream(receiveStream, CompressionMode.Decompress);
+                    // The body is decoded as its Content-Encoding says: gzip, deflate or none. The
+                    // length logged above is the size as sent.
+                    string encoding = response.ContentEncoding.ToLower();
+                    if (encoding.Contains("gzip"))
+                        receiveStream = new GZipStream(receiveStream, CompressionMode.Decompress);
+                    else if (encoding.Contains("deflate"))
+                        receiveStream = new DeflateStream(receiveStream, CompressionMode.Decompress);
                     StreamReader readStream = new StreamReader(receiveStream);
                     string responseString = readStream.ReadToEnd();
                     logger.Info("response length: " + responseString.Length);
