@@ -57,6 +57,7 @@ namespace BelleVia
             }
             HttpWebRequest request = CreateRequest(prueba, httpMethod, data, contentType, _userEntity, _authorizationSignature, timestamp);
             string responseAsString = string.Empty;
+            HttpWebResponse response = null;
             try
             {
                 // A body is written only for POST, after the headers and ContentLength are fixed
@@ -67,7 +68,7 @@ namespace BelleVia
                     requestWriter.Write(data);
                     requestWriter.Close();
                 }
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                response = (HttpWebResponse)request.GetResponse();
                 // A response that arrives without throwing but is not 200 returns null, so callers
                 // get the same null as for a WebException.
                 if (response.StatusCode == HttpStatusCode.OK)
@@ -100,6 +101,11 @@ namespace BelleVia
                 logger.Error("Error en la llamada a REST", ex);
                 request.Abort();
                 return null;
+            }
+            finally
+            {
+                // Closes the response, and its stream, on every way out.
+                if (response != null) response.Close();
             }
 
             return responseAsString;
