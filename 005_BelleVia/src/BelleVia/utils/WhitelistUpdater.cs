@@ -18,25 +18,27 @@ namespace BelleVia.utils
         public static void insertSeatWithoutSelect(Seat asiento, SqlCeConnection connection)
        {
 
-            SqlCeCommand command = new SqlCeCommand(Constant.InsertSeat, connection);
+            using (SqlCeCommand command = new SqlCeCommand(Constant.InsertSeat, connection))
+            {
 
-            command.Parameters.AddWithValue("@idLocalidad", asiento.TicketCode);
-            command.Parameters.AddWithValue("@idPuntoAcceso", asiento.AccesPointId);
-            command.Parameters.AddWithValue("@idEvento", asiento.EventId);
-            command.Parameters.AddWithValue("@idSesion", asiento.SessionId);
-            command.Parameters.AddWithValue("@idPromocion", asiento.PromotionId);
-            command.Parameters.AddWithValue("@idDescuento", asiento.DiscountId);
-            command.Parameters.AddWithValue("@nombreSector", asiento.Sector);
-            command.Parameters.AddWithValue("@fila", asiento.Row);
-            command.Parameters.AddWithValue("@columna", asiento.Column);
-            command.Parameters.AddWithValue("@estado", asiento.Status);
-            // A null last update is stored as an empty string instead of a database null.
-            command.Parameters.AddWithValue("@fechaActualizacion", asiento.LastUpdate == null ? "" : asiento.LastUpdate);
-            command.Parameters.AddWithValue("@terminalAct", "0");
-            // Status 8 is the only value that sets this flag to 1.
-            command.Parameters.AddWithValue("@updateR2", asiento.Status == 8 ? 1 : 0);
+                command.Parameters.AddWithValue("@idLocalidad", asiento.TicketCode);
+                command.Parameters.AddWithValue("@idPuntoAcceso", asiento.AccesPointId);
+                command.Parameters.AddWithValue("@idEvento", asiento.EventId);
+                command.Parameters.AddWithValue("@idSesion", asiento.SessionId);
+                command.Parameters.AddWithValue("@idPromocion", asiento.PromotionId);
+                command.Parameters.AddWithValue("@idDescuento", asiento.DiscountId);
+                command.Parameters.AddWithValue("@nombreSector", asiento.Sector);
+                command.Parameters.AddWithValue("@fila", asiento.Row);
+                command.Parameters.AddWithValue("@columna", asiento.Column);
+                command.Parameters.AddWithValue("@estado", asiento.Status);
+                // A null last update is stored as an empty string instead of a database null.
+                command.Parameters.AddWithValue("@fechaActualizacion", asiento.LastUpdate == null ? "" : asiento.LastUpdate);
+                command.Parameters.AddWithValue("@terminalAct", "0");
+                // Status 8 is the only value that sets this flag to 1.
+                command.Parameters.AddWithValue("@updateR2", asiento.Status == 8 ? 1 : 0);
 
-            command.ExecuteNonQuery();
+                command.ExecuteNonQuery();
+            }
 
        }
 
@@ -89,48 +91,50 @@ namespace BelleVia.utils
 
        {
 
-           SqlCeCommand command = new SqlCeCommand("InsertSeat", connection);
-
-           command.CommandType = System.Data.CommandType.TableDirect;
-           command.CommandText = Constant.Tabla_localidad;
-
-           command.IndexName = "PK_ca_localidad";
-
-           using (SqlCeResultSet rs = command.ExecuteResultSet(ResultSetOptions.Updatable | ResultSetOptions.Scrollable))
+           using (SqlCeCommand command = new SqlCeCommand("InsertSeat", connection))
            {
 
-               // Seek needs IndexName set. It finds the row, but Read must still move onto it
-               // before SetValues.
-               if (rs.Seek(DbSeekOptions.LastEqual, asiento.TicketCode))
+               command.CommandType = System.Data.CommandType.TableDirect;
+               command.CommandText = Constant.Tabla_localidad;
+
+               command.IndexName = "PK_ca_localidad";
+
+               using (SqlCeResultSet rs = command.ExecuteResultSet(ResultSetOptions.Updatable | ResultSetOptions.Scrollable))
                {
 
-                   rs.Read();
+                   // Seek needs IndexName set. It finds the row, but Read must still move onto it
+                   // before SetValues.
+                   if (rs.Seek(DbSeekOptions.LastEqual, asiento.TicketCode))
+                   {
 
-                   Int32 backup = 0;
-                   if (asiento.Status == 8)
-                       backup = 1;
+                       rs.Read();
 
-                   rs.SetValues(new object[]{
+                       Int32 backup = 0;
+                       if (asiento.Status == 8)
+                           backup = 1;
+
+                       rs.SetValues(new object[]{
+                              asiento.TicketCode, asiento.AccesPointId, asiento.EventId, asiento.SessionId, asiento.PromotionId,
+                              asiento.DiscountId, asiento.Sector, asiento.Row, asiento.Column, asiento.Status, asiento.LastUpdate, backup});
+
+                       rs.Update();
+
+                   }
+                   else
+                   {
+
+                       SqlCeUpdatableRecord rec = rs.CreateRecord();
+
+                       Int32 backup = 0;
+                       if (asiento.Status == 8)
+                           backup = 1;
+
+                       rec.SetValues(new object[]{
                           asiento.TicketCode, asiento.AccesPointId, asiento.EventId, asiento.SessionId, asiento.PromotionId,
                           asiento.DiscountId, asiento.Sector, asiento.Row, asiento.Column, asiento.Status, asiento.LastUpdate, backup});
+                       rs.Insert(rec);
 
-                   rs.Update();
-
-               }
-               else
-               {
-
-                   SqlCeUpdatableRecord rec = rs.CreateRecord();
-
-                   Int32 backup = 0;
-                   if (asiento.Status == 8)
-                       backup = 1;
-
-                   rec.SetValues(new object[]{
-                      asiento.TicketCode, asiento.AccesPointId, asiento.EventId, asiento.SessionId, asiento.PromotionId,
-                      asiento.DiscountId, asiento.Sector, asiento.Row, asiento.Column, asiento.Status, asiento.LastUpdate, backup});
-                   rs.Insert(rec);
-
+                   }
                }
            }
        }
