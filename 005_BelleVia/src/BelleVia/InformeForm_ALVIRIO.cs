@@ -38,7 +38,7 @@ namespace BelleVia
 
             //inicializar conexion BD
             connection = new SqlCeConnection(ca_eventoTableAdapter.Connection.ConnectionString);
-            // If Open fails, only a message is shown and construction goes on to build the report.
+            // If Open fails, only a message is shown and the report stays empty.
             try
             {
                 connection.Open();
@@ -46,6 +46,7 @@ namespace BelleVia
             catch (Exception e)
             {
                 MessageBox.Show("Error al conectar a BD: "+e.Message);
+                return;
             }
 
             // Counts are read once here, so the screen shows the totals as they were when the form
@@ -220,12 +221,14 @@ namespace BelleVia
             sqlcmd = new SqlCeCommand(queryString.ToString(), connection);
             sqlcmd.Parameters.AddWithValue("@idSesion", idSesion);
             sqlcmd.Parameters.AddWithValue("@terminalAct", (object)Constant.getDeviceId() ?? DBNull.Value);
-            SqlCeResultSet rs = sqlcmd.ExecuteResultSet(ResultSetOptions.Scrollable);
-            
-            if (rs.HasRows)
+            using (sqlcmd)
+            using (SqlCeResultSet rs = sqlcmd.ExecuteResultSet(ResultSetOptions.Scrollable))
             {
-                rs.Read();
-                return rs.GetInt32(0);
+                if (rs.HasRows)
+                {
+                    rs.Read();
+                    return rs.GetInt32(0);
+                }
             }
             return 0;
         }
@@ -239,12 +242,14 @@ namespace BelleVia
             StringBuilder queryString = new StringBuilder("SELECT * FROM ca_eci WHERE idSesion = @idSesion");
             sqlcmd = new SqlCeCommand(queryString.ToString(), connection);
             sqlcmd.Parameters.AddWithValue("@idSesion", idSesion);
-            SqlCeResultSet rs = sqlcmd.ExecuteResultSet(ResultSetOptions.Scrollable);
-
-            if (rs.HasRows)
+            using (sqlcmd)
+            using (SqlCeResultSet rs = sqlcmd.ExecuteResultSet(ResultSetOptions.Scrollable))
             {
-                rs.Read();
-                return rs.GetInt32(rs.GetOrdinal("count"));
+                if (rs.HasRows)
+                {
+                    rs.Read();
+                    return rs.GetInt32(rs.GetOrdinal("count"));
+                }
             }
             return 0;
         }
