@@ -122,12 +122,12 @@ namespace BelleVia
                     "¿Quiere continuar?", "Borrar datos y cargar archivo", MessageBoxButtons.YesNo,
                     MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
             {
-                removeDatabaseData();
-                loadFile();
+                if (removeDatabaseData())
+                    loadFile();
             }
         }
 
-        private void removeDatabaseData()
+        private bool removeDatabaseData()
         {
             int deleteElements = 6; // Contando la tabla de envío, hay que borrar del seis elementos de la BD.
             // There are six delete statements. With the default Maximum of 100, each one adds
@@ -182,14 +182,15 @@ namespace BelleVia
                     counter++;
                     IncrementProgressBar(proporcion, counter);
                 }
+                return true;
             }
             catch (Exception e)
             {
                 MessageBox.Show("Error al conectar a BD: " + e.Message);
-                // The original exception is rethrown after the message. When the load starts from
-                // buttonCargar_Click, this leaves the handler without reaching Exit. When it
-                // starts from button1_Click, loadFile is skipped.
-                throw new Exception(e.ToString(), e);
+                // False after the message. When the load starts from buttonCargar_Click, the form
+                // then returns to EventsForm without fetching any session. When it starts from
+                // button1_Click, loadFile is skipped.
+                return false;
             }
         }
 
@@ -198,7 +199,7 @@ namespace BelleVia
             // Load file
             OpenFileDialog openFileDialog1 = new OpenFileDialog();
 
-            openFileDialog1.InitialDirectory = Environment.SpecialFolder.MyDocuments.ToString();
+            openFileDialog1.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
             openFileDialog1.Filter = "DAT Files (*.dat)|*.dat";
             openFileDialog1.FilterIndex = 1;
 
@@ -332,7 +333,7 @@ namespace BelleVia
                                         break;
                                     // Localidades
                                     case (Constant.LineType.ST):
-                                        Seat seat = new Seat();
+                                        Seat seat = new Seat { EventId = lastEventId, SessionId = lastSessionId };
                                         seat.TicketCode = elementos[1];
                                         seat.AccesPointId = Convert.ToInt32(elementos[2]);
                                         seat.Status = Convert.ToInt32(elementos[3]);
@@ -413,6 +414,12 @@ namespace BelleVia
                 {
                     logger.Error("ERROR en carga de archivo", e);
                     MessageBox.Show("ERROR en carga de archivo");
+                }
+                finally
+                {
+                    if (tableValidatedSeat != null) tableValidatedSeat.Dispose();
+                    if (tableGate != null) tableGate.Dispose();
+                    if (tableEvent != null) tableEvent.Dispose();
                 }
             }
         }
@@ -830,15 +837,24 @@ namespace BelleVia
                     DateTime ini = DateTime.Now;
                     // The database is emptied once, before any session is fetched, so the selected
                     // sessions accumulate instead of replacing one another.
-                    removeDatabaseData();
+                    if (!removeDatabaseData())
+                    {
+                        Exit();
+                        return;
+                    }
                     logger.Info("removeDatabase tiempo: " + (DateTime.Now - ini));
                     foreach (int idSesion in idSesionesSeleccionadas)
                     {
                         // Each selected session is fetched, parsed and stored in turn. A null
-                        // response would throw when its length is logged.
+                        // response is shown as an error, and the next session follows.
                         StringBuilder url = new StringBuilder("session/").Append(idSesion).Append("/tickets");
                         ini = DateTime.Now;
                         responseSessions = REST.CallRest(url.ToString(), HttpMethods.GET, null, null);
+                        if (responseSessions == null)
+                        {
+                            MessageBox.Show("Error en la carga del evento", "ERROR");
+                            continue;
+                        }
                         logger.Info("/tickets length: " + responseSessions.Length);
                         logger.Info("/tickets tiempo: " + (DateTime.Now - ini));
                         ini = DateTime.Now;

@@ -57,6 +57,7 @@ namespace BelleVia
             }
             HttpWebRequest request = CreateRequest(prueba, httpMethod, data, contentType, _userEntity, _authorizationSignature, timestamp);
             string responseAsString = string.Empty;
+            HttpWebResponse response = null;
             try
             {
                 // A body is written only for POST, after the headers and ContentLength are fixed
@@ -67,16 +68,20 @@ namespace BelleVia
                     requestWriter.Write(data);
                     requestWriter.Close();
                 }
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                response = (HttpWebResponse)request.GetResponse();
                 // A response that arrives without throwing but is not 200 returns null, so callers
                 // get the same null as for a WebException.
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     Stream receiveStream = response.GetResponseStream();
                     logger.Info("gzip length: " + response.ContentLength);
-                    // The body is always decoded as gzip whatever the response headers say. The
-                    // length logged above is the compressed size.
-                    receiveStream = new GZipStream(receiveStream, CompressionMode.Decompress);
+                    // The body is decoded as its Content-Encoding says: gzip, deflate or none. The
+                    // length logged above is the size as sent.
+                    string encoding = response.ContentEncoding.ToLower();
+                    if (encoding.Contains("gzip"))
+                        receiveStream = new GZipStream(receiveStream, CompressionMode.Decompress);
+                    else if (encoding.Contains("deflate"))
+                        receiveStream = new DeflateStream(receiveStream, CompressionMode.Decompress);
                     StreamReader readStream = new StreamReader(receiveStream);
                     string responseString = readStream.ReadToEnd();
                     logger.Info("response length: " + responseString.Length);
@@ -96,6 +101,11 @@ namespace BelleVia
                 logger.Error("Error en la llamada a REST", ex);
                 request.Abort();
                 return null;
+            }
+            finally
+            {
+                // Closes the response, and its stream, on every way out.
+                if (response != null) response.Close();
             }
 
             return responseAsString;

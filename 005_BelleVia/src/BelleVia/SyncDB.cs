@@ -128,6 +128,7 @@ namespace BelleVia
                     }
 
                     // Por cada uno de los eventos de la BD, hay que obtener los tickets modificados
+                    bool guardadas = true;
                     foreach (Event e in listEventos)
                     {
                         // Each session is asked only for changes since the last stored receive
@@ -138,11 +139,14 @@ namespace BelleVia
                         {
                             FileContent fc = parseResponse(response);
                             logger.Info("Entradas descargadas: " + fc.Asientos.Count);
-                            storeTickets(databaseConnection, fc);
-                            // Al final de cada consulta, se escribe en el registro todas las localidades que se han insertado o actualizado, la fecha en la que se han descargado, no en la que se ha realizado la consulta de update
-                            setLastUpdateTime(databaseConnection, Constant.FechaRecepcion, lastUpdateTime);
+                            guardadas = storeTickets(databaseConnection, fc) && guardadas;
                         }
 
+                    }
+                    // Al final de las consultas, si se han guardado todas, se escribe en el registro la fecha en la que se han descargado, no en la que se ha realizado la consulta de update. Si alguna falla, la fecha no avanza y la siguiente pasada las vuelve a pedir
+                    if (guardadas)
+                    {
+                        setLastUpdateTime(databaseConnection, Constant.FechaRecepcion, lastUpdateTime);
                     }
                 }
                 catch(Exception ex)
@@ -221,11 +225,14 @@ namespace BelleVia
                                             logger.Debug("Fecha localidad: " + fechaModificacion + " y fecha envio: " + fechaUltimoEnvio);
                                             Seat localidad = new Seat(eventoActual, sesionActual, idPuntoAcceso, idLocalidad, estado, fechaActualizacion);
                                             listaAsientos.Add(localidad);
-                                            // The message carries one EV line, so it takes the
-                                            // event and session of the last qualifying row, even
-                                            // if earlier rows belong to other sessions.
-                                            idEvento = eventoActual;
-                                            idSesion = sesionActual;
+                                            // The first EV line takes the event and session of
+                                            // the first qualifying row; createMessage adds another
+                                            // wherever a later row's session differs.
+                                            if (listaAsientos.Count == 1)
+                                            {
+                                                idEvento = eventoActual;
+                                                idSesion = sesionActual;
+                                            }
                                     }
                                 }
                             }
@@ -411,10 +418,10 @@ namespace BelleVia
         }
 
         /// <summary>
-        /// Upserts events by (event, session) and seats by ticket code. On failure it closes the
-        /// connection, so the remaining calls in the same pass fail too.
+        /// Upserts events by (event, session) and seats by ticket code, and returns whether all were
+        /// stored. On failure it closes the connection; the next call opens it again.
         /// </summary>
-        private static void storeTickets(SqlCeConnection databaseConnection, FileContent fc)
+        private static bool storeTickets(SqlCeConnection databaseConnection, FileContent fc)
         {
             try
             {
@@ -488,6 +495,7 @@ namespace BelleVia
                         }
                     }
                 }
+                return true;
             }
             catch(Exception ex)
             {
@@ -496,11 +504,13 @@ namespace BelleVia
                 {
                     databaseConnection.Close();
                 }
+                return false;
             }
         }
 
         /// <summary>
-        /// Builds the plain text upload as a TR header, one EV line, then one ST line per seat. For
+        /// Builds the plain text upload as a TR header, then an EV line before the seats of each
+        /// session, one ST line per seat. For
         /// example, a seat with code A1, access point 3 and status 8 gives
         /// "ST;A1;3;8;&lt;date&gt;;;;;;". The trailing empty fields keep the same field count as
         /// downloaded ST lines.
@@ -517,6 +527,12 @@ namespace BelleVia
             result.Append(evLine).Append('\n');
             foreach (Seat localidad in asientosValidados)
             {
+                if (localidad.EventId != idEvento || localidad.SessionId != idSesion)
+                {
+                    idEvento = localidad.EventId;
+                    idSesion = localidad.SessionId;
+                    result.Append("EV;").Append(idEvento).Append(";").Append(idSesion).Append(";;;").Append('\n');
+                }
                 StringBuilder stLine = new StringBuilder();
                 stLine.Append("ST;");
                 stLine.Append(localidad.TicketCode).Append(";");
@@ -549,7 +565,10 @@ namespace BelleVia
                             {
                                 results.Read();
 
-                                results.SetValues(localidad.TicketCode, localidad.AccesPointId, localidad.EventId, localidad.SessionId, localidad.PromotionId, localidad.DiscountId, localidad.Sector, localidad.Row, localidad.Column, localidad.Status, localidad.LastUpdate, Constant.getDeviceId(), 1);
+                                // Only these two columns: the seat was read without its
+                                // promotion, discount, sector, row and column.
+                                results.SetString(results.GetOrdinal("terminalAct"), Constant.getDeviceId());
+                                results.SetInt32(results.GetOrdinal("updateR2"), 1);
                                 results.Update();
                             }
                         }
