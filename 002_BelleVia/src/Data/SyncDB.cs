@@ -300,11 +300,14 @@ namespace BelleVia.Data
                                             LastUpdate = fecha
                                         };
                                         asientosValidados.Add(asiento);
-                                        // Only the last row's event and session reach the EV line,
-                                        // so one message assumes all its seats belong to a single
-                                        // session.
-                                        id_evento = idEvento;
-                                        id_sesion = idSesion;
+                                        // The first EV line takes the first row's event and
+                                        // session; createMessage adds another wherever a later
+                                        // seat's session differs.
+                                        if (asientosValidados.Count == 1)
+                                        {
+                                            id_evento = idEvento;
+                                            id_sesion = idSesion;
+                                        }
                                     }
                                 }
                             }
@@ -615,8 +618,9 @@ namespace BelleVia.Data
         }
 
         /// <summary>
-        /// Builds the upload body: a TR line with the numeric terminal id and time, one EV line,
-        /// then one ST line per seat. Empty fields keep the column count of the download format.
+        /// Builds the upload body: a TR line with the numeric terminal id and time, then an EV line
+        /// before the seats of each session, one ST line per seat. Empty fields keep the column
+        /// count of the download format.
         /// </summary>
         private String createMessage(String idTerminal, int idEvento, int idSesion, List<Seat> asientosValidados, DateTime fecha)
         {
@@ -635,6 +639,12 @@ namespace BelleVia.Data
             sb.Append(eventLine.ToString()).Append('\n');
             foreach (Seat ticket in asientosValidados)
             {
+                if (ticket.EventId != idEvento || ticket.SessionId != idSesion)
+                {
+                    idEvento = ticket.EventId.Value;
+                    idSesion = ticket.SessionId.Value;
+                    sb.Append("EV;").Append(idEvento).Append(";").Append(idSesion).Append(";;;").Append('\n');
+                }
                 StringBuilder seatLine = new StringBuilder();
                 seatLine.Append("ST;");
                 seatLine.Append(ticket.TicketCode).Append(";");
