@@ -47,7 +47,7 @@ namespace BelleVia
             SetWindowLong(control.Handle, GWL_STYLE, wndStyle);
             // Without FRAMECHANGED the new style would not be reflected in the frame.
             SetWindowPos(control.Handle, IntPtr.Zero, 0, 0, control.Width, control.Height,
-                SWP_NOSIZE | SWP_NOACTIVATE | SWP_NOMOVE | SWP_FRAMECHANGED);
+                SWP_NOSIZE | SWP_NOACTIVATE | SWP_NOMOVE | SWP_NOZORDER | SWP_FRAMECHANGED);
         }
     }
 }
