@@ -195,7 +195,44 @@ namespace BelleVia.Tests
             Assert.Equal(counter, Field<Label>(again, "labelCounter").Text);
         }
 
+        /// <summary>
+        /// Issue 16: the earlier screens of 005.
+        /// </summary>
+        [Fact]
+        public void Earlier_Sessions_TickTheSavedGatesOfEverySession()
+        {
+            TestEnvironment.Sql("INSERT INTO ca_puntoAcceso VALUES (366, 'Puerta Este', 102, 3001)");
+            Form form = OpenEarlier("EventsForm", 364);
+
+            Assert.True(Find<CheckBox>(form, "cBoxAP_364_101_2001").Checked);
+            Assert.False(Find<CheckBox>(form, "cBoxAP_365_101_2001").Checked);
+            Assert.False(Find<CheckBox>(form, "cBoxAP_366_102_3001").Checked);
+        }
+
         // --- Helpers -----------------------------------------------------------------------
+
+        /// <summary>
+        /// An earlier screen of 005 (internal there, so made by reflection) for a local user whose
+        /// saved gates of session 2001 are the given ones. Its texts come from the Ui strings, as the
+        /// resources its Load reads are not in the exe.
+        /// </summary>
+        private static Form OpenEarlier(string screen, params int[] gates)
+        {
+            Assembly exe = typeof(BaseForm).Assembly;
+            Type globals = exe.GetType("BelleVia.GlobalVar");
+            globals.GetProperty("IsLocalUser").SetValue(null, true);
+            var selection = (System.Collections.IList)globals.GetProperty("AccessPointSelection").GetValue(null);
+            selection.Clear();
+            foreach (int gate in gates)
+                selection.Add(Activator.CreateInstance(exe.GetType("BelleVia.AccessPoint"), gate, "", 101, 2001));
+            typeof(BaseForm).GetField("literal", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null,
+                BelleVia.Localization.Resources.Ui.ResourceManager.GetResourceSet(System.Globalization.CultureInfo.InvariantCulture, true, true));
+            var form = (Form)Activator.CreateInstance(exe.GetType("BelleVia." + screen), true);
+            form.Load -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), form,
+                typeof(BaseForm).GetMethod("BaseForm_Load", BindingFlags.NonPublic | BindingFlags.Instance));
+            form.Show();
+            return form;
+        }
 
         /// <summary>Signs in against the server, leaves the named gates unchecked and opens access control.</summary>
         private EntradaForm OpenAccessControl(params string[] uncheckedGates)
@@ -226,7 +263,8 @@ namespace BelleVia.Tests
             box.Text = code;
             typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { new KeyPressEventArgs('\r') });
             Assert.Equal("", box.Text);
-            PictureBox shown = form.Controls.Find("panel1", true)[0].Controls.OfType<PictureBox>()
+            // The earlier screens of 005 hold their pictures on the form itself.
+            PictureBox shown = form.Controls.Find("panel1", true).DefaultIfEmpty(form).First().Controls.OfType<PictureBox>()
                 .SingleOrDefault(p => p.Visible && (p.Name.StartsWith("pictureBoxResult") || p.Name.StartsWith("pictureBoxQr")));
             return shown == null ? null : shown.Name.Replace("Big", "");
         }

@@ -226,12 +226,6 @@ namespace BelleVia
 
                                             this.panelListado.Controls.Add(checkBoxAccessPoint[k]);
                                         }
-
-                                        // Empties the global selection after the first session
-                                        // that has points. Later sessions then find it empty and
-                                        // take the all-checked branch, and buttonEntrada_Click
-                                        // refills it from the ticked boxes.
-                                        GlobalVar.AccessPointSelection.Clear();
                                     }
                                 }
                             }
@@ -243,6 +237,9 @@ namespace BelleVia
                             idEvent1 = idEvento;
 
                         }
+                        // Empties the global selection once every session's points are ticked
+                        // from it; buttonEntrada_Click refills it from the ticked boxes.
+                        GlobalVar.AccessPointSelection.Clear();
                         // The placeholder label is shown only when the table has no rows, with the
                         // "no events" text.
                         this.labelSesionCargada.Hide();
