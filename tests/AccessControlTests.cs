@@ -196,8 +196,34 @@ namespace BelleVia.Tests
         }
 
         /// <summary>
-        /// Issue 16: the earlier screens of 005.
+        /// Issue 16: the earlier screens of 005, on this 1024-pixel screen (their Big pictures).
         /// </summary>
+        [Fact]
+        public void Earlier_AccessControl_EciOfNoNumberIsRejected_QrShowsTheQrBoxes()
+        {
+            Form form = OpenEarlier("EntradaForm", 364, 365);
+
+            Assert.Equal("pictureBoxResultMal", Scan(form, "1000ab000000000"));
+
+            PressKey(form, Keys.Down);
+            Assert.Equal("pictureBoxQrOk", Scan(form, "2001000000001220010000000013"));
+            Assert.Equal("pictureBoxQrAlert", Scan(form, "2001000000001420010000000012"));
+        }
+
+        [Fact]
+        public void Earlier_Info_QrShowsTheQrBoxes_AValidTicketItsBox()
+        {
+            Form form = OpenEarlier("InfoForm");
+
+            PressKey(form, Keys.Down);
+            Assert.Equal("pictureBoxQrOk", Scan(form, "2001000000001220010000000013"));
+            Assert.Equal("pictureBoxQrAlert", Scan(form, "20010000000016"));
+            Assert.Equal("pictureBoxQrAlert", Scan(form, "2001000000001620010000000012"));
+
+            PressKey(form, Keys.Up);
+            Assert.Equal("pictureBoxResultOk", Scan(form, "20010000000011"));
+        }
+
         [Fact]
         public void Earlier_Sessions_TickTheSavedGatesOfEverySession()
         {

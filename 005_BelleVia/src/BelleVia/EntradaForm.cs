@@ -770,8 +770,13 @@ namespace BelleVia {
 
             using (SqlCeCommand command = new SqlCeCommand(Constant.SelectEcibyIdSesionEci, connection)) {
 
-                // Convert.ToInt32 on the two-character slice gives, for example, "07" giving 7.
-                command.Parameters.Add("@idSesionEci", Convert.ToInt32(codeEci));
+                // The two-character slice gives, for example, "07" giving 7; one that is not a
+                // number is an ECI ticket of no session.
+                int sesionEci;
+                if (!Int32.TryParse(codeEci, out sesionEci)) {
+                    return -1;
+                }
+                command.Parameters.Add("@idSesionEci", sesionEci);
 
                 using (SqlCeResultSet results = command.ExecuteResultSet(ResultSetOptions.Updatable | ResultSetOptions.Scrollable)) {
                     if (results.HasRows) {
@@ -955,10 +960,8 @@ namespace BelleVia {
                         SetTicketValidated(ticket);
                     }
 
-                    pictureBoxQrOk.Visible = !isBigResolution;
-                    // In QR mode on a big screen this shows the single-ticket Big image instead of
-                    // a QR panel, so the ticket count is not drawn there.
-                    pictureBoxResultOkBig.Visible = isBigResolution;
+                    // The QR panel on every screen, so the ticket count is drawn.
+                    pictureBoxQrOk.Visible = true;
                     PlaySound("\\Windows\\beep", IntPtr.Zero, (int)(PlaySoundFlags.PlaySoundResource | PlaySoundFlags.PlaySoundAsync));
                     UpdateCounter(tickets.Count());
                     MostrarCodigoEntrada(tickets.Count().ToString(),"Entradas:");
@@ -967,8 +970,7 @@ namespace BelleVia {
                 }
                 else if (entradasCorrectas == 0) {
                     if (entradasIncorrectas > 0){
-                        pictureBoxQrAlert.Visible = !isBigResolution;
-                        pictureBoxResultAlertaBig.Visible = isBigResolution;
+                        pictureBoxQrAlert.Visible = true;
                         PlaySound("\\Windows\\error", IntPtr.Zero, (int)(PlaySoundFlags.PlaySoundResource | PlaySoundFlags.PlaySoundAsync));
                         MostrarCodigoEntrada(tickets.Count().ToString(), "Validadas:");
                     }else{
@@ -979,8 +981,7 @@ namespace BelleVia {
                     }
 
                 }else {
-                    pictureBoxQrAlert.Visible = !isBigResolution;
-                    pictureBoxResultAlertaBig.Visible = isBigResolution;
+                    pictureBoxQrAlert.Visible = true;
                     PlaySound("\\Windows\\error", IntPtr.Zero, (int)(PlaySoundFlags.PlaySoundResource | PlaySoundFlags.PlaySoundAsync));
                     MostrarCodigoEntrada(entradasCorrectas + " / " + tickets.Count().ToString(), "Entradas:");
                 }

@@ -233,6 +233,7 @@ namespace BelleVia {
             this.Controls.Add(this.buttonSalir);
             this.Controls.Add(this.pictureBoxQrOk);
             this.Controls.Add(this.pictureBoxResultOk);
+            this.Controls.Add(this.pictureBoxResultOkBig);
             this.Controls.Add(this.pictureBoxQrAlert);
             this.KeyPreview = true;
             this.Name = "InfoForm";
@@ -520,14 +521,12 @@ namespace BelleVia {
             this.entradasCorrectasEnQr = lecturasCorrectas;
             if (tickets.Count > 0) {
                 if (lecturasCorrectas == tickets.Count) {
-                    this.pictureBoxQrOk.Visible = !isBigResolution;
-                    pictureBoxResultOkBig.Visible = isBigResolution;
+                    this.pictureBoxQrOk.Visible = true;
                     PlaySound("\\Windows\\beep", System.IntPtr.Zero, 0x00020000);
                     MostrarCodigoEntrada(tickets.Count.ToString(), "Entradas:");
                 } else if (lecturasCorrectas == 0) {
                     if (operationsOKState > 0) {
-                        this.pictureBoxQrAlert.Visible = !isBigResolution;
-                        this.pictureBoxResultAlertaBig.Visible = isBigResolution;
+                        this.pictureBoxQrAlert.Visible = true;
                         PlaySound("\\Windows\\error", System.IntPtr.Zero, 0x00020000);
                         MostrarCodigoEntrada(tickets.Count.ToString(), "Validadas:");
                     } else {
@@ -536,8 +535,7 @@ namespace BelleVia {
                         PlaySound("\\Windows\\error", System.IntPtr.Zero, 0x00020000);
                     }
                 } else {
-                    this.pictureBoxQrAlert.Visible = !isBigResolution;
-                    this.pictureBoxResultAlertaBig.Visible = isBigResolution;
+                    this.pictureBoxQrAlert.Visible = true;
                     PlaySound("\\Windows\\error", System.IntPtr.Zero, 0x00020000);
                     MostrarCodigoEntrada(lecturasCorrectas + " / " + tickets.Count.ToString(), "Entradas:");
                 }
