@@ -368,10 +368,12 @@ namespace BelleVia {
             pictureBoxResultAlertaPuerta.Paint += new PaintEventHandler(pictureBoxResultAlertaPuerta_Paint);
 
             String eventInfo = GetCurrentEventInfo();
-            // GetCurrentEventInfo always returns "event_session", so both indexes exist. If the
-            // event title itself contains '_', though, the labels split in the wrong place.
-            labelEvent.Text = (String)eventInfo.Split('_').GetValue(0);
-            labelSesion.Text = (String)eventInfo.Split('_').GetValue(1);
+            // GetCurrentEventInfo always returns "event_session"; the session (a date) has no '_',
+            // so the last one splits them even when the event title itself contains '_'.
+            labelEvent.Text = eventInfo.Substring(0, eventInfo.LastIndexOf('_'));
+            labelSesion.Text = eventInfo.Substring(eventInfo.LastIndexOf('_') + 1);
+            // The running total is static; show it again when the screen is opened anew.
+            UpdateCounter(0);
 
             Cursor.Current = Cursors.WaitCursor;
             // A dummy lookup run once at startup under a wait cursor, presumably to warm up the
@@ -683,10 +685,10 @@ namespace BelleVia {
                     }
                     catch (Exception ex) {
                         logger.Error("Error. Lectura codigo de barras", ex);
-                        // The original exception is rethrown wrapped inside a new one, and nothing
-                        // catches it inside this handler, so a database failure ends the key event
-                        // with an exception and leaves the text field uncleared.
-                        throw new Exception(ex.ToString(), ex);
+                        // A database failure rejects the ticket; the field is still cleared below.
+                        pictureBoxResultMalBig.Visible = isBigResolution;
+                        pictureBoxResultMal.Visible = !isBigResolution;
+                        PlaySound("\\Windows\\error", IntPtr.Zero, (int)(PlaySoundFlags.PlaySoundResource | PlaySoundFlags.PlaySoundAsync));
                     }
                 }
                 // The field is cleared after every Enter, whatever the result, so the next scan
@@ -832,9 +834,8 @@ namespace BelleVia {
                         int idPuntoAcceso = results.GetInt32(results.GetOrdinal("idPuntoAcceso"));
 
                         // fechaAct is a form field that the "already validated" paint handler
-                        // reads later, and it is only overwritten when the column is not null. A
-                        // ticket without a date can therefore show the date left over from an
-                        // earlier scan.
+                        // reads later; a ticket without a date leaves it null, so no date shows.
+                        fechaAct = null;
                         if (!DBNull.Value.Equals(results.GetValue(results.GetOrdinal("fechaActualizacion"))))
                         {
                             fechaAct = results.GetString(results.GetOrdinal("fechaActualizacion"));

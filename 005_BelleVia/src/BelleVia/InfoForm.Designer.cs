@@ -452,6 +452,7 @@ namespace BelleVia {
                                     sector = rs.GetString(rs.GetOrdinal("nombreSector"));
                                     fila = rs.GetString(rs.GetOrdinal("fila"));
                                     columna = rs.GetString(rs.GetOrdinal("columna"));
+                                    fechaAct = null;
                                     if(!DBNull.Value.Equals(rs.GetValue(rs.GetOrdinal("fechaActualizacion")))) {
                                         fechaAct = rs.GetString(rs.GetOrdinal("fechaActualizacion"));
                                     }
@@ -489,8 +490,10 @@ namespace BelleVia {
                             }
                         }
 
-                    } catch (Exception e2) {
-                        throw new Exception(e2.ToString(), e2);
+                    } catch (Exception) {
+                        this.pictureBoxResultMal.Visible = !isBigResolution;
+                        this.pictureBoxResultMalBig.Visible = isBigResolution;
+                        PlaySound("\\Windows\\error", System.IntPtr.Zero, 0x00020000);
                     }
                 }
                 this.textBoxBarcode.Text = string.Empty;
