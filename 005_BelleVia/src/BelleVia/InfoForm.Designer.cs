@@ -233,6 +233,7 @@ namespace BelleVia {
             this.Controls.Add(this.buttonSalir);
             this.Controls.Add(this.pictureBoxQrOk);
             this.Controls.Add(this.pictureBoxResultOk);
+            this.Controls.Add(this.pictureBoxResultOkBig);
             this.Controls.Add(this.pictureBoxQrAlert);
             this.KeyPreview = true;
             this.Name = "InfoForm";
@@ -451,6 +452,7 @@ namespace BelleVia {
                                     sector = rs.GetString(rs.GetOrdinal("nombreSector"));
                                     fila = rs.GetString(rs.GetOrdinal("fila"));
                                     columna = rs.GetString(rs.GetOrdinal("columna"));
+                                    fechaAct = null;
                                     if(!DBNull.Value.Equals(rs.GetValue(rs.GetOrdinal("fechaActualizacion")))) {
                                         fechaAct = rs.GetString(rs.GetOrdinal("fechaActualizacion"));
                                     }
@@ -488,8 +490,10 @@ namespace BelleVia {
                             }
                         }
 
-                    } catch (Exception e2) {
-                        throw new Exception(e2.ToString(), e2);
+                    } catch (Exception) {
+                        this.pictureBoxResultMal.Visible = !isBigResolution;
+                        this.pictureBoxResultMalBig.Visible = isBigResolution;
+                        PlaySound("\\Windows\\error", System.IntPtr.Zero, 0x00020000);
                     }
                 }
                 this.textBoxBarcode.Text = string.Empty;
@@ -520,14 +524,12 @@ namespace BelleVia {
             this.entradasCorrectasEnQr = lecturasCorrectas;
             if (tickets.Count > 0) {
                 if (lecturasCorrectas == tickets.Count) {
-                    this.pictureBoxQrOk.Visible = !isBigResolution;
-                    pictureBoxResultOkBig.Visible = isBigResolution;
+                    this.pictureBoxQrOk.Visible = true;
                     PlaySound("\\Windows\\beep", System.IntPtr.Zero, 0x00020000);
                     MostrarCodigoEntrada(tickets.Count.ToString(), "Entradas:");
                 } else if (lecturasCorrectas == 0) {
                     if (operationsOKState > 0) {
-                        this.pictureBoxQrAlert.Visible = !isBigResolution;
-                        this.pictureBoxResultAlertaBig.Visible = isBigResolution;
+                        this.pictureBoxQrAlert.Visible = true;
                         PlaySound("\\Windows\\error", System.IntPtr.Zero, 0x00020000);
                         MostrarCodigoEntrada(tickets.Count.ToString(), "Validadas:");
                     } else {
@@ -536,8 +538,7 @@ namespace BelleVia {
                         PlaySound("\\Windows\\error", System.IntPtr.Zero, 0x00020000);
                     }
                 } else {
-                    this.pictureBoxQrAlert.Visible = !isBigResolution;
-                    this.pictureBoxResultAlertaBig.Visible = isBigResolution;
+                    this.pictureBoxQrAlert.Visible = true;
                     PlaySound("\\Windows\\error", System.IntPtr.Zero, 0x00020000);
                     MostrarCodigoEntrada(lecturasCorrectas + " / " + tickets.Count.ToString(), "Entradas:");
                 }
