@@ -196,7 +196,7 @@ namespace BelleVia.Tests
         }
 
         /// <summary>
-        /// Issue 16: the earlier screens of 005, on this 1024-pixel screen (their Big pictures).
+        /// The earlier screens of 005, on this 1024-pixel screen (their Big pictures).
         /// </summary>
         [Fact]
         public void Earlier_AccessControl_EciOfNoNumberIsRejected_QrShowsTheQrBoxes()
