@@ -129,7 +129,7 @@ namespace BelleVia.Tests
         }
 
         [Fact]
-        public void Qr_AllValidAreUsedAndCounted_AMixChangesNothing()
+        public void Qr_AllValidAreUsedAndCounted_ARepeatedTicketOnce_AMixChangesNothing()
         {
             EntradaForm form = OpenAccessControl();
             PressKey(form, Keys.Down);
@@ -147,6 +147,11 @@ namespace BelleVia.Tests
             Assert.Equal("1 / 2", Field<Label>(form, "labelIdTicket").Text);
             Assert.Equal(counter + 2, Counter(form));
             Assert.Equal(1L, Count("estado = 1", "20010000000014"));
+
+            // The same ticket three times in one code is one ticket: one person, counted once.
+            Assert.Equal("pictureBoxResultOk", Scan(form, "200100000000112001000000001120010000000011"));
+            Assert.Equal("1", Field<Label>(form, "labelIdTicket").Text);
+            Assert.Equal(counter + 3, Counter(form));
         }
 
         [Fact]

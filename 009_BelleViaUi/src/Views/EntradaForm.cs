@@ -787,14 +787,13 @@ namespace BelleVia.Ui.Views
         /// <summary>
         /// Checks every ticket in the code first and marks them as used only when all of them are
         /// valid (status 1). Otherwise none is marked and the counter is not touched. A ticket
-        /// repeated inside one code passes each time, because nothing is written until the loop
-        /// ends, and it is then counted once per repeat.
+        /// repeated inside one code is one ticket: it is checked, marked and counted once.
         /// </summary>
         private void validateQR()
         {
             try
             {
-                List<String> idTickets = ParseTickets(this.textBoxBarcode.Text.Trim());
+                List<String> idTickets = ParseTickets(this.textBoxBarcode.Text.Trim()).Distinct().ToList();
                 int EntradasCorrectas = 0;
                 int EntradasYaValidadas = 0;
                 string lastTicketValidated = string.Empty;
