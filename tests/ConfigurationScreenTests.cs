@@ -152,7 +152,7 @@ namespace BelleVia.Tests
         // ---- Job 2: file load ----
 
         [Fact]
-        public void FileLoad_EmptiesTheTablesAndImportsTheDatFile_SeatsTakeTheirEventLine()
+        public void FileLoad_EmptiesTheTablesAndImportsTheDatFile_SeatsTakeTheirEventLine_AndMayLackAPromotion()
         {
             string file = TempFile(".dat",
                 "header;0;2015-03-24T12:55:46",
@@ -161,7 +161,8 @@ namespace BelleVia.Tests
                 "asiento;00000000230809;364;1;;0;0;Platea;F;12",
                 "evento;102;2010;20150402 2030;Teatro Clasico;Estreno",
                 "puntoAcceso;370;Puerta Principal",
-                "asiento;00000000230810;370;8;2015-03-24T12:00:00;0;0;Patio;A;1");
+                "asiento;00000000230810;370;8;2015-03-24T12:00:00;0;0;Patio;A;1",
+                "asiento;00000000230811;370;1;;;;Patio;A;2");
             ConfigForm form = OpenConfigForm(null);
             Execute("INSERT INTO ca_localidad (idLocalidad, idEvento, idSesion, estado) VALUES ('99990000000001', 999, 9999, 1)");
 
@@ -170,8 +171,10 @@ namespace BelleVia.Tests
             Assert.Empty(_dialogs.Pending);
             Assert.Equal(form.ResourceSet.GetString("CONFIG_FORM_FILE_LOAD_TITLE", true), _dialogs.Captions[1]);
 
-            Assert.Equal(2, Count("SELECT COUNT(*) FROM ca_localidad"));
+            Assert.Equal(3, Count("SELECT COUNT(*) FROM ca_localidad"));
             Assert.Equal(1, Count("SELECT COUNT(*) FROM ca_localidad WHERE idLocalidad = '00000000230809' AND idEvento = 101 AND idSesion = 2001 AND idPuntoAcceso = 364"));
+            // No promotion and no discount: 0, as the online load stores them.
+            Assert.Equal(1, Count("SELECT COUNT(*) FROM ca_localidad WHERE idLocalidad = '00000000230811' AND idPromocion = 0 AND idDescuento = 0 AND idSesion = 2010"));
             Assert.Equal(1, Count("SELECT COUNT(*) FROM ca_localidad WHERE idLocalidad = '00000000230810' AND idEvento = 102 AND idSesion = 2010 AND estado = 8"));
             Assert.Equal(1, Count("SELECT COUNT(*) FROM ca_evento WHERE idEvento = 102 AND idSesion = 2010 AND fechaSesion = '2015-04-02T20:30:00'"));
             Assert.Equal(1, Count("SELECT COUNT(*) FROM ca_puntoAcceso WHERE idPuntoAcceso = 370 AND idEvento = 102 AND idSesion = 2010"));

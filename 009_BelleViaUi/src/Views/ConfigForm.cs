@@ -464,7 +464,8 @@ namespace BelleVia.Ui.Views
                                         break;
                                     case Constant.LineType.asiento:
                                         // Seat lines need at least ten fields, and tokens 5 to 9
-                                        // may be empty.
+                                        // may be empty; an empty promotion or discount is stored
+                                        // as 0, as the online load does.
                                         var asiento = new Seat { EventId = eventoId, SessionId = eventoSessionId };
                                         asiento.TicketCode = tokens[1];
                                         asiento.AccesPointId = Convert.ToInt32(tokens[2]);
@@ -494,8 +495,8 @@ namespace BelleVia.Ui.Views
                                             asientoRecord.SetInt32(1, asiento.AccesPointId.Value);
                                             asientoRecord.SetInt32(2, asiento.EventId.Value);
                                             asientoRecord.SetInt32(3, asiento.SessionId.Value);
-                                            asientoRecord.SetInt32(4, asiento.PromotionId.Value);
-                                            asientoRecord.SetInt32(5, asiento.DiscountId.Value);
+                                            asientoRecord.SetInt32(4, asiento.PromotionId.GetValueOrDefault());
+                                            asientoRecord.SetInt32(5, asiento.DiscountId.GetValueOrDefault());
                                             asientoRecord.SetString(6, asiento.Sector);
                                             asientoRecord.SetString(7, asiento.Row);
                                             asientoRecord.SetString(8, asiento.Column);
