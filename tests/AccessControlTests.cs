@@ -137,19 +137,19 @@ namespace BelleVia.Tests
             Assert.Contains(ProcessCE.GetProcesses(), p => p.FullPath == "\\Program Files\\Power Tools\\ScanManWedge.exe");
             int counter = Counter(form);
 
-            Assert.Equal("pictureBoxResultOk", Scan(form, "2001000000001220010000000013"));
+            Assert.Equal("pictureBoxQrOk", Scan(form, "2001000000001220010000000013"));
             Assert.Equal("2", Field<Label>(form, "labelIdTicket").Text);
             Assert.Equal(counter + 2, Counter(form));
             Assert.Equal(2L, Convert.ToInt64(TestEnvironment.Sql("SELECT COUNT(*) FROM ca_localidad WHERE idLocalidad IN (@p0, @p1) AND estado = 8", "20010000000012", "20010000000013")));
 
             // 14 is unused, 12 is now used.
-            Assert.Equal("pictureBoxResultAlerta", Scan(form, "2001000000001420010000000012"));
+            Assert.Equal("pictureBoxQrAlert", Scan(form, "2001000000001420010000000012"));
             Assert.Equal("1 / 2", Field<Label>(form, "labelIdTicket").Text);
             Assert.Equal(counter + 2, Counter(form));
             Assert.Equal(1L, Count("estado = 1", "20010000000014"));
 
             // The same ticket three times in one code is one ticket: one person, counted once.
-            Assert.Equal("pictureBoxResultOk", Scan(form, "200100000000112001000000001120010000000011"));
+            Assert.Equal("pictureBoxQrOk", Scan(form, "200100000000112001000000001120010000000011"));
             Assert.Equal("1", Field<Label>(form, "labelIdTicket").Text);
             Assert.Equal(counter + 3, Counter(form));
         }

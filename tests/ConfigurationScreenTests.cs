@@ -290,7 +290,8 @@ namespace BelleVia.Tests
             Assert.True(barcodeAfterUp);
             Assert.True(qrAfterDown);
             Assert.Equal("2", count);
-            Assert.StartsWith(Screen.PrimaryScreen.Bounds.Width > 240 ? "pictureBoxResultOk" : "pictureBoxQrOk", shownBox);
+            // The QR box at every screen width (the tests' screen is wider than 240 pixels).
+            Assert.Equal("pictureBoxQrOk", shownBox);
         }
 
         // ---- Job 5: cancel ----

@@ -112,7 +112,7 @@ namespace BelleVia.Ui.Views
             int width = Screen.PrimaryScreen.Bounds.Width;
 
             // Screens wider than 240 pixels use the "Big" result boxes. Every show/hide pair below
-            // toggles the normal and Big box from this flag.
+            // toggles the normal and Big box from this flag; the QR boxes have no Big variant.
             _isBigResolution = width > 240;
 
             if (_isBigResolution)
@@ -829,8 +829,8 @@ namespace BelleVia.Ui.Views
                             this.SetTicketValidated(ticket);
                         }
                         //Mostrar aviso de Entrada Correcta
-                        pictureBoxQrOk.Visible = !_isBigResolution;
-                        pictureBoxResultOkBig.Visible = _isBigResolution;
+                        // The QR boxes have no Big variant, so they show at every resolution.
+                        pictureBoxQrOk.Visible = true;
                         PlaySound("\\Windows\\beep", IntPtr.Zero, SndFilename);
                         UpdateCounter(idTickets.Count);
                         // If the resource lookup returns null, the literal text is used instead.
@@ -840,8 +840,7 @@ namespace BelleVia.Ui.Views
                     {
                         if (EntradasYaValidadas > 0)
                         {
-                            pictureBoxQrAlert.Visible = !_isBigResolution;
-                            pictureBoxResultAlertaBig.Visible = _isBigResolution;
+                            pictureBoxQrAlert.Visible = true;
                             PlaySound("\\Windows\\error", IntPtr.Zero, SndFilename);
                             MostrarCodigoEntrada(idTickets.Count.ToString(), ResourceSet.GetString("VALIDADAS", true) ?? "Validadas:");
                         }
@@ -856,8 +855,7 @@ namespace BelleVia.Ui.Views
                     }
                     else
                     {
-                        pictureBoxQrAlert.Visible = !_isBigResolution;
-                        pictureBoxResultAlertaBig.Visible = _isBigResolution;
+                        pictureBoxQrAlert.Visible = true;
                         PlaySound("\\Windows\\error", IntPtr.Zero, SndFilename);
                         MostrarCodigoEntrada(EntradasCorrectas + " / " + idTickets.Count.ToString(), ResourceSet.GetString("ENTRADAS", true) ?? "Entradas:"); 
                     }

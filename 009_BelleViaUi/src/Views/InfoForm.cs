@@ -68,9 +68,9 @@ namespace BelleVia.Ui.Views
         {
             int width = Screen.PrimaryScreen.Bounds.Width;
             isBigResolution = false;
-            // Screens wider than 240 pixels use the Big result boxes. Each show step sets the
-            // normal box to !isBigResolution and the Big box to isBigResolution, so exactly one of
-            // the pair is visible.
+            // Screens wider than 240 pixels use the Big result boxes. Each single-ticket show step
+            // sets the normal box to !isBigResolution and the Big box to isBigResolution, so
+            // exactly one of the pair is visible. The QR boxes have no Big variant.
             if (width > 240)
             {
                 isBigResolution = true;
@@ -398,10 +398,8 @@ namespace BelleVia.Ui.Views
                 // meaning 2 of 3 tickets are in state 1.
                 if (numOk == tickets.Count)
                 {
-                    this.pictureBoxQrOk.Visible = !isBigResolution;
-                    // On big screens the QR results reuse the single-ticket Big boxes, so their
-                    // paint handlers run instead of the QR ones.
-                    this.pictureBoxResultOkBig.Visible = isBigResolution;
+                    // The QR boxes have no Big variant, so they show at every resolution.
+                    this.pictureBoxQrOk.Visible = true;
                     PlaySound("\\Windows\\beep", IntPtr.Zero, 131072);
                     MostrarCodigoEntrada(tickets.Count.ToString(), ResourceSet.GetString("ENTRADAS", true) ?? "Entradas:");
                 }
@@ -411,8 +409,7 @@ namespace BelleVia.Ui.Views
                     {
                         if (numAlert > 0)
                         {
-                            this.pictureBoxQrAlert.Visible = !isBigResolution;
-                            this.pictureBoxResultAlertaBig.Visible = isBigResolution;
+                            this.pictureBoxQrAlert.Visible = true;
                             PlaySound("\\Windows\\error", IntPtr.Zero, 131072);
                             MostrarCodigoEntrada(tickets.Count.ToString(), ResourceSet.GetString("VALIDADAS", true) ?? "Validadas:");
                         }
@@ -424,8 +421,7 @@ namespace BelleVia.Ui.Views
                     }
                     else
                     {
-                        this.pictureBoxQrAlert.Visible = !isBigResolution;
-                        this.pictureBoxResultAlertaBig.Visible = isBigResolution;
+                        this.pictureBoxQrAlert.Visible = true;
                         PlaySound("\\Windows\\error", IntPtr.Zero, 131072);
                         MostrarCodigoEntrada(numOk + " / " + tickets.Count.ToString(), ResourceSet.GetString("ENTRADAS", true) ?? "Entradas:");
                     }
