@@ -252,14 +252,18 @@ namespace BelleVia.Tests
         }
 
         [Fact]
-        public void TicketInfo_TellsAUsedTicketWithItsAccessDate_AndAnUnknownCode()
+        public void TicketInfo_TellsAUsedTicketWithItsAccessDate_ADisabledOne_AndAnUnknownCode()
         {
             ConfigForm form = OpenConfigForm(null);
             AddInfoData();
+            AddTicket("20010000000015", 2001, 4, "");
 
             Dictionary<string, object> used = Scan(form, "20010000000012");
             Assert.Equal("pictureBoxResultAlerta", used["result"]);
             Assert.Equal("2015-03-28T21:40:00", used["fechaAct"]);
+
+            // State 4 (disabled) is an alert too, as in QR mode.
+            Assert.Equal("pictureBoxResultAlerta", Scan(form, "20010000000015")["result"]);
 
             Assert.Equal("pictureBoxResultMal", Scan(form, "20019999999999")["result"]);
         }

@@ -321,8 +321,10 @@ namespace BelleVia.Ui.Views
                                                 this.pictureBoxResultOkBig.Visible = isBigResolution;
                                                 PlaySound("\\Windows\\beep", IntPtr.Zero, 131072);
                                             }
-                                            else if (estado == 8)
+                                            else
                                             {
+                                                // Any other state (0, 4 or 8) is an alert, as
+                                                // ValidateBarcode reports it in QR mode.
                                                 this.pictureBoxResultAlerta.Visible = !isBigResolution;
                                                 this.pictureBoxResultAlertaBig.Visible = isBigResolution;
                                                 PlaySound("\\Windows\\error", IntPtr.Zero, 131072);
