@@ -162,6 +162,23 @@ namespace BelleVia.Tests
         }
 
         [Fact]
+        public void SessionsScreen_BackFromAccessControl_ChecksItsGatesInEverySession()
+        {
+            FillDatabase();
+            // The gates the last access control validated against, one of each session.
+            GlobalVar.SelectedAccessPoints = new List<AccessPointViewModel>
+            {
+                new AccessPointViewModel { Id = 365, EventId = 101, SessionId = 2001 },
+                new AccessPointViewModel { Id = 366, EventId = 101, SessionId = 2002 }
+            };
+
+            EventView sessions = SignInLocally();
+
+            Assert.Equal(new[] { "Puerta Sur", "Puerta Taquillas" },
+                         Find<Panel>(sessions, "panelListado").Controls.OfType<CheckBox>().Where(c => c.Checked).Select(c => c.Text));
+        }
+
+        [Fact]
         public void SessionsScreen_WithNoEvent_SaysSo()
         {
             EventView sessions = SignInLocally();

@@ -166,15 +166,14 @@ namespace BelleVia.Ui.Views
 									Tag = accessPoint
 								});
 							}
-							// The saved selection is cleared after the first event that has access
-							// points. For every later event the Count == 0 test holds, so all of
-							// its boxes start checked.
-							GlobalVar.SelectedAccessPoints.Clear();
 						}
 
 						lastPosY += marginLabelEvent;
 						lastEventId = loEvent.Id;
 					}
+					// The saved selection is cleared once every event's boxes have been checked
+					// against it.
+					GlobalVar.SelectedAccessPoints.Clear();
 					labelSesionCargada.Hide();
 				}
 				else
