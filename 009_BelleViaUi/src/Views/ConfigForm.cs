@@ -332,7 +332,7 @@ namespace BelleVia.Ui.Views
             // Only .dat files are offered.
             OpenFileDialog openFileDialog1 = new OpenFileDialog
             {
-                InitialDirectory = Environment.SpecialFolder.MyDocuments.ToString(),
+                InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments),
                 Filter = "DAT Files (*.dat)|*.dat",
                 FilterIndex = 1
             };
@@ -535,6 +535,15 @@ namespace BelleVia.Ui.Views
                 {
                     logger.Error("ERROR en carga de archivo", ex);
                     MessageBox.Show(ex.Message, ResourceSet.GetString("ERROR_FILE_LOAD_TITLE", true), MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+                }
+                finally
+                {
+                    if (asientoResult != null)
+                        asientoResult.Dispose();
+                    if (puntoAccesoResult != null)
+                        puntoAccesoResult.Dispose();
+                    if (eventoResult != null)
+                        eventoResult.Dispose();
                 }
             }
         }
@@ -806,6 +815,7 @@ namespace BelleVia.Ui.Views
                 {
                     if (registroResult != null)
                         registroResult.Dispose();
+                    registroCommand.Dispose();
                 }
 
                 var eventoCommand = new SqlCeCommand("InsertEvent", connection);
@@ -851,6 +861,7 @@ namespace BelleVia.Ui.Views
                 {
                     if (eventoResult != null)
                         eventoResult.Dispose();
+                    eventoCommand.Dispose();
                 }
 
                 var puntoAccesoCommand = new SqlCeCommand("InsertGate", connection);
@@ -880,6 +891,7 @@ namespace BelleVia.Ui.Views
                 {
                     if (puntoAccesoResult != null)
                         puntoAccesoResult.Dispose();
+                    puntoAccesoCommand.Dispose();
                 }
             }
             catch (Exception ex)
@@ -943,8 +955,8 @@ namespace BelleVia.Ui.Views
 
             if (found)
             {
-                DialogResult dr = MessageBox.Show(ResourceSet.GetString("CONFIG_FORM_LOAD_QUESTION_TITLE", true),
-                    ResourceSet.GetString("CONFIG_FORM_LOAD_QUESTION_MESSAGE", true),
+                DialogResult dr = MessageBox.Show(ResourceSet.GetString("CONFIG_FORM_LOAD_QUESTION_MESSAGE", true),
+                    ResourceSet.GetString("CONFIG_FORM_LOAD_QUESTION_TITLE", true),
                     MessageBoxButtons.YesNo,
                     MessageBoxIcon.Question,
                     MessageBoxDefaultButton.Button1);
@@ -1132,8 +1144,8 @@ namespace BelleVia.Ui.Views
 
             if (found)
             {
-                DialogResult dr = MessageBox.Show(ResourceSet.GetString("CONFIG_FORM_LOAD_QUESTION_TITLE", true),
-                    ResourceSet.GetString("CONFIG_FORM_LOAD_QUESTION_MESSAGE", true),
+                DialogResult dr = MessageBox.Show(ResourceSet.GetString("CONFIG_FORM_LOAD_QUESTION_MESSAGE", true),
+                    ResourceSet.GetString("CONFIG_FORM_LOAD_QUESTION_TITLE", true),
                     MessageBoxButtons.YesNo,
                     MessageBoxIcon.Question,
                     MessageBoxDefaultButton.Button1);
