@@ -144,6 +144,7 @@ namespace BelleVia.Ui.Views
             labelNombreUsuario.Visible = false;
             pictureModeOff.Visible = false;
             pictureModeOn.Visible = false;
+            pictureModeExecuting.Visible = false;
             labelModo.Visible = false;
             btnProfile.Visible = true;
         }
