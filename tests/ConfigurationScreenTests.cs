@@ -9,6 +9,7 @@ using BelleVia.Data;
 using BelleVia.Ui.Views;
 using Microsoft.Win32;
 using Ninject;
+using Terranova.API;
 using TicketServerStandIn;
 using Xunit;
 using static BelleVia.Tests.TestEnvironment;
@@ -25,6 +26,7 @@ namespace BelleVia.Tests
     {
         private readonly List<Form> _formsBefore = Application.OpenForms.Cast<Form>().ToList();
         private readonly List<string> _tempFiles = new List<string>();
+        private readonly string[] _processesBefore = ProcessCE.GetProcesses().Select(p => p.FullPath).ToArray();
         private TicketServer _server;
         private StandardKernel _kernel;
         private DialogDriver _dialogs;
@@ -41,6 +43,9 @@ namespace BelleVia.Tests
                 _kernel.Dispose();
             foreach (string file in _tempFiles)
                 File.Delete(file);
+            // The ticket information screen starts the scanner's wedge when none runs; end it if this test did.
+            foreach (ProcessInfo process in ProcessCE.GetProcesses().Where(p => p.FullPath.Contains("Wedge") && !_processesBefore.Contains(p.FullPath)))
+                process.Kill();
         }
 
         // ---- Job 1: online load ----
@@ -152,7 +157,7 @@ namespace BelleVia.Tests
         // ---- Job 2: file load ----
 
         [Fact]
-        public void FileLoad_EmptiesTheTablesAndImportsTheDatFile_SeatsTakeTheirEventLine()
+        public void FileLoad_EmptiesTheTablesAndImportsTheDatFile_SeatsTakeTheirEventLine_AndMayLackAPromotion()
         {
             string file = TempFile(".dat",
                 "header;0;2015-03-24T12:55:46",
@@ -161,7 +166,8 @@ namespace BelleVia.Tests
                 "asiento;00000000230809;364;1;;0;0;Platea;F;12",
                 "evento;102;2010;20150402 2030;Teatro Clasico;Estreno",
                 "puntoAcceso;370;Puerta Principal",
-                "asiento;00000000230810;370;8;2015-03-24T12:00:00;0;0;Patio;A;1");
+                "asiento;00000000230810;370;8;2015-03-24T12:00:00;0;0;Patio;A;1",
+                "asiento;00000000230811;370;1;;;;Patio;A;2");
             ConfigForm form = OpenConfigForm(null);
             Execute("INSERT INTO ca_localidad (idLocalidad, idEvento, idSesion, estado) VALUES ('99990000000001', 999, 9999, 1)");
 
@@ -170,8 +176,10 @@ namespace BelleVia.Tests
             Assert.Empty(_dialogs.Pending);
             Assert.Equal(form.ResourceSet.GetString("CONFIG_FORM_FILE_LOAD_TITLE", true), _dialogs.Captions[1]);
 
-            Assert.Equal(2, Count("SELECT COUNT(*) FROM ca_localidad"));
+            Assert.Equal(3, Count("SELECT COUNT(*) FROM ca_localidad"));
             Assert.Equal(1, Count("SELECT COUNT(*) FROM ca_localidad WHERE idLocalidad = '00000000230809' AND idEvento = 101 AND idSesion = 2001 AND idPuntoAcceso = 364"));
+            // No promotion and no discount: 0, as the online load stores them.
+            Assert.Equal(1, Count("SELECT COUNT(*) FROM ca_localidad WHERE idLocalidad = '00000000230811' AND idPromocion = 0 AND idDescuento = 0 AND idSesion = 2010"));
             Assert.Equal(1, Count("SELECT COUNT(*) FROM ca_localidad WHERE idLocalidad = '00000000230810' AND idEvento = 102 AND idSesion = 2010 AND estado = 8"));
             Assert.Equal(1, Count("SELECT COUNT(*) FROM ca_evento WHERE idEvento = 102 AND idSesion = 2010 AND fechaSesion = '2015-04-02T20:30:00'"));
             Assert.Equal(1, Count("SELECT COUNT(*) FROM ca_puntoAcceso WHERE idPuntoAcceso = 370 AND idEvento = 102 AND idSesion = 2010"));
@@ -249,14 +257,18 @@ namespace BelleVia.Tests
         }
 
         [Fact]
-        public void TicketInfo_TellsAUsedTicketWithItsAccessDate_AndAnUnknownCode()
+        public void TicketInfo_TellsAUsedTicketWithItsAccessDate_ADisabledOne_AndAnUnknownCode()
         {
             ConfigForm form = OpenConfigForm(null);
             AddInfoData();
+            AddTicket("20010000000015", 2001, 4, "");
 
             Dictionary<string, object> used = Scan(form, "20010000000012");
             Assert.Equal("pictureBoxResultAlerta", used["result"]);
             Assert.Equal("2015-03-28T21:40:00", used["fechaAct"]);
+
+            // State 4 (disabled) is an alert too, as in QR mode.
+            Assert.Equal("pictureBoxResultAlerta", Scan(form, "20010000000015")["result"]);
 
             Assert.Equal("pictureBoxResultMal", Scan(form, "20019999999999")["result"]);
         }
@@ -287,7 +299,8 @@ namespace BelleVia.Tests
             Assert.True(barcodeAfterUp);
             Assert.True(qrAfterDown);
             Assert.Equal("2", count);
-            Assert.StartsWith(Screen.PrimaryScreen.Bounds.Width > 240 ? "pictureBoxResultOk" : "pictureBoxQrOk", shownBox);
+            // The QR box at every screen width (the tests' screen is wider than 240 pixels).
+            Assert.Equal("pictureBoxQrOk", shownBox);
         }
 
         // ---- Job 5: cancel ----

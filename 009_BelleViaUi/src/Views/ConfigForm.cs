@@ -332,7 +332,7 @@ namespace BelleVia.Ui.Views
             // Only .dat files are offered.
             OpenFileDialog openFileDialog1 = new OpenFileDialog
             {
-                InitialDirectory = Environment.SpecialFolder.MyDocuments.ToString(),
+                InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments),
                 Filter = "DAT Files (*.dat)|*.dat",
                 FilterIndex = 1
             };
@@ -464,7 +464,8 @@ namespace BelleVia.Ui.Views
                                         break;
                                     case Constant.LineType.asiento:
                                         // Seat lines need at least ten fields, and tokens 5 to 9
-                                        // may be empty.
+                                        // may be empty; an empty promotion or discount is stored
+                                        // as 0, as the online load does.
                                         var asiento = new Seat { EventId = eventoId, SessionId = eventoSessionId };
                                         asiento.TicketCode = tokens[1];
                                         asiento.AccesPointId = Convert.ToInt32(tokens[2]);
@@ -494,8 +495,8 @@ namespace BelleVia.Ui.Views
                                             asientoRecord.SetInt32(1, asiento.AccesPointId.Value);
                                             asientoRecord.SetInt32(2, asiento.EventId.Value);
                                             asientoRecord.SetInt32(3, asiento.SessionId.Value);
-                                            asientoRecord.SetInt32(4, asiento.PromotionId.Value);
-                                            asientoRecord.SetInt32(5, asiento.DiscountId.Value);
+                                            asientoRecord.SetInt32(4, asiento.PromotionId.GetValueOrDefault());
+                                            asientoRecord.SetInt32(5, asiento.DiscountId.GetValueOrDefault());
                                             asientoRecord.SetString(6, asiento.Sector);
                                             asientoRecord.SetString(7, asiento.Row);
                                             asientoRecord.SetString(8, asiento.Column);
@@ -534,6 +535,15 @@ namespace BelleVia.Ui.Views
                 {
                     logger.Error("ERROR en carga de archivo", ex);
                     MessageBox.Show(ex.Message, ResourceSet.GetString("ERROR_FILE_LOAD_TITLE", true), MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+                }
+                finally
+                {
+                    if (asientoResult != null)
+                        asientoResult.Dispose();
+                    if (puntoAccesoResult != null)
+                        puntoAccesoResult.Dispose();
+                    if (eventoResult != null)
+                        eventoResult.Dispose();
                 }
             }
         }
@@ -805,6 +815,7 @@ namespace BelleVia.Ui.Views
                 {
                     if (registroResult != null)
                         registroResult.Dispose();
+                    registroCommand.Dispose();
                 }
 
                 var eventoCommand = new SqlCeCommand("InsertEvent", connection);
@@ -850,6 +861,7 @@ namespace BelleVia.Ui.Views
                 {
                     if (eventoResult != null)
                         eventoResult.Dispose();
+                    eventoCommand.Dispose();
                 }
 
                 var puntoAccesoCommand = new SqlCeCommand("InsertGate", connection);
@@ -879,6 +891,7 @@ namespace BelleVia.Ui.Views
                 {
                     if (puntoAccesoResult != null)
                         puntoAccesoResult.Dispose();
+                    puntoAccesoCommand.Dispose();
                 }
             }
             catch (Exception ex)
@@ -942,8 +955,8 @@ namespace BelleVia.Ui.Views
 
             if (found)
             {
-                DialogResult dr = MessageBox.Show(ResourceSet.GetString("CONFIG_FORM_LOAD_QUESTION_TITLE", true),
-                    ResourceSet.GetString("CONFIG_FORM_LOAD_QUESTION_MESSAGE", true),
+                DialogResult dr = MessageBox.Show(ResourceSet.GetString("CONFIG_FORM_LOAD_QUESTION_MESSAGE", true),
+                    ResourceSet.GetString("CONFIG_FORM_LOAD_QUESTION_TITLE", true),
                     MessageBoxButtons.YesNo,
                     MessageBoxIcon.Question,
                     MessageBoxDefaultButton.Button1);
@@ -1131,8 +1144,8 @@ namespace BelleVia.Ui.Views
 
             if (found)
             {
-                DialogResult dr = MessageBox.Show(ResourceSet.GetString("CONFIG_FORM_LOAD_QUESTION_TITLE", true),
-                    ResourceSet.GetString("CONFIG_FORM_LOAD_QUESTION_MESSAGE", true),
+                DialogResult dr = MessageBox.Show(ResourceSet.GetString("CONFIG_FORM_LOAD_QUESTION_MESSAGE", true),
+                    ResourceSet.GetString("CONFIG_FORM_LOAD_QUESTION_TITLE", true),
                     MessageBoxButtons.YesNo,
                     MessageBoxIcon.Question,
                     MessageBoxDefaultButton.Button1);
