@@ -53,7 +53,7 @@ namespace BelleVia.Tests
             _kernel.Get<IDataStoreFactory>().Create();
 
             // Session 2001 as the online load leaves it, an event stored after it, and two ECI sessions.
-            TestEnvironment.Sql("INSERT INTO ca_evento VALUES (101, 2001, '2026-12-14T21:00:00', 'Concierto de Primavera', 'Sesion noche')");
+            TestEnvironment.Sql("INSERT INTO ca_evento VALUES (101, 2001, '2026-12-14T21:00:00', 'Concierto_Primavera', 'Sesion noche')");
             TestEnvironment.Sql("INSERT INTO ca_evento VALUES (102, 3001, '2026-12-20T12:00:00', 'Feria', 'Matinal')");
             TestEnvironment.Sql("INSERT INTO ca_puntoAcceso VALUES (364, 'Puerta Norte', 101, 2001)");
             TestEnvironment.Sql("INSERT INTO ca_puntoAcceso VALUES (365, 'Puerta Sur', 101, 2001)");
@@ -91,7 +91,7 @@ namespace BelleVia.Tests
         public void Barcode_ValidWrongGateUsedUnknown_AndTheHeader()
         {
             EntradaForm form = OpenAccessControl("Puerta Sur");
-            Assert.Equal("Concierto de Primavera", Field<Label>(form, "labelEvent").Text);
+            Assert.Equal("Concierto_Primavera", Field<Label>(form, "labelEvent").Text);
             Assert.Equal("14/12/2026 - 21:00", Field<Label>(form, "labelSesion").Text);
             int counter = Counter(form);
 
@@ -109,6 +109,10 @@ namespace BelleVia.Tests
             Assert.Equal(TestEnvironment.Sql("SELECT fechaActualizacion FROM ca_localidad WHERE idLocalidad = '20010000000011'"), Field<string>(form, "fechaAct"));
             Assert.Equal("pictureBoxResultAlerta", Scan(form, "20010000000016"));
             Assert.Equal("12/12/2026 - 20:15", Utils.getFormattedDatetime(Field<string>(form, "fechaAct")));
+            // Used, with no date: none shows.
+            TestEnvironment.Sql("INSERT INTO ca_localidad VALUES ('20010000000017', 364, 101, 2001, 0, 0, 'Platea', 'F', '13', 8, NULL, '', 1)");
+            Assert.Equal("pictureBoxResultAlerta", Scan(form, "20010000000017"));
+            Assert.Null(Field<string>(form, "fechaAct"));
 
             Assert.Equal("pictureBoxResultMal", Scan(form, "20019999999999"));
             Assert.Equal("20019999999999", Field<Label>(form, "labelIdTicket").Text);

@@ -150,11 +150,12 @@ namespace BelleVia.Ui.Views
             this.pictureBoxResultAlertaPuerta.Paint += new PaintEventHandler(this.pictureBoxResultAlertaPuerta_Paint);
 
             // The value has the form "title_formattedDate". With no event rows it is just "_", so
-            // both labels become empty strings.
+            // both labels become empty strings. The date has no '_', so the last one splits them
+            // even when the title holds one.
             String eventSessionInfo = GetCurrentEventInfo();
 
-            this.labelEvent.Text = eventSessionInfo.Split('_').GetValue(0).ToString();
-            this.labelSesion.Text = eventSessionInfo.Split('_').GetValue(1).ToString();
+            this.labelEvent.Text = eventSessionInfo.Substring(0, eventSessionInfo.LastIndexOf('_'));
+            this.labelSesion.Text = eventSessionInfo.Substring(eventSessionInfo.LastIndexOf('_') + 1);
             // The running total is static; show it again when the screen is opened anew.
             this.UpdateCounter(0);
 
@@ -395,9 +396,9 @@ namespace BelleVia.Ui.Views
                         int idSesion = resultSetOptions.GetInt32(resultSetOptions.GetOrdinal("idSesion"));
                         int estado = resultSetOptions.GetInt32(resultSetOptions.GetOrdinal("estado"));
                         int puertaAcceso = resultSetOptions.GetInt32(resultSetOptions.GetOrdinal("idPuntoAcceso"));
-                        // fechaAct is only overwritten when the column is not null, so otherwise
-                        // it keeps the value from an earlier lookup. pictureBoxResultAlerta_Paint
-                        // reads it.
+                        // pictureBoxResultAlerta_Paint reads fechaAct; a ticket without a date
+                        // leaves it null, so no earlier ticket's date shows.
+                        fechaAct = null;
                         if (!DBNull.Value.Equals(resultSetOptions.GetValue(resultSetOptions.GetOrdinal("fechaActualizacion"))))
                             fechaAct = resultSetOptions.GetString(resultSetOptions.GetOrdinal("fechaActualizacion"));
 
