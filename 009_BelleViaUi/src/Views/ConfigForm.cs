@@ -1020,9 +1020,10 @@ namespace BelleVia.Ui.Views
                             }
 
                             start = DateTime.Now;
-                            // storeTickets runs after every answer, error or not, and writes
-                            // whatever the lists hold at that moment.
-                            storeTickets();
+                            // storeTickets runs only after an answer that was parsed: after an
+                            // error the lists still hold the previous session's data.
+                            if (!response.StartsWith("Error"))
+                                storeTickets();
                             logger.Info("storeTickets tiempo: " + (DateTime.Now - start));
                         }
 
@@ -1212,10 +1213,11 @@ namespace BelleVia.Ui.Views
                                     Application.Exit();
                             }
 
-                            // storeTickets runs after every answer, error or not, and writes
-                            // whatever the lists hold at that moment.
+                            // storeTickets runs only after an answer that was parsed: after an
+                            // error the lists still hold the previous session's data.
                             start = DateTime.Now;
-                            storeTickets();
+                            if (!response.StartsWith("Error"))
+                                storeTickets();
                             logger.Info("storeTickets tiempo: " + (DateTime.Now - start));
                         }
 
