@@ -1002,6 +1002,11 @@ namespace BelleVia.Ui.Views
                                 parseResponse(response);
                                 logger.Info("parseResponse tiempo: " + (DateTime.Now - start));
                                 mostrarListadoSesiones();
+                                // storeTickets runs only after an answer that was parsed: after an
+                                // error the lists still hold the previous session's data.
+                                start = DateTime.Now;
+                                storeTickets();
+                                logger.Info("storeTickets tiempo: " + (DateTime.Now - start));
                             }
                             else if (response.Equals("Error " + ((int)System.Net.HttpStatusCode.InternalServerError).ToString()))
                             {
@@ -1018,13 +1023,6 @@ namespace BelleVia.Ui.Views
                                 if (dr2 == DialogResult.Cancel)
                                     Application.Exit();
                             }
-
-                            start = DateTime.Now;
-                            // storeTickets runs only after an answer that was parsed: after an
-                            // error the lists still hold the previous session's data.
-                            if (!response.StartsWith("Error"))
-                                storeTickets();
-                            logger.Info("storeTickets tiempo: " + (DateTime.Now - start));
                         }
 
                         Cursor.Current = Cursors.Default;
@@ -1196,6 +1194,11 @@ namespace BelleVia.Ui.Views
                                 parseResponse(response);
                                 logger.Info("parseResponse tiempo: " + (DateTime.Now - start));
                                 mostrarListadoSesiones();
+                                // storeTickets runs only after an answer that was parsed: after an
+                                // error the lists still hold the previous session's data.
+                                start = DateTime.Now;
+                                storeTickets();
+                                logger.Info("storeTickets tiempo: " + (DateTime.Now - start));
                             }
                             else if (response.Equals("Error " + ((int)System.Net.HttpStatusCode.InternalServerError).ToString()))
                             {
@@ -1212,13 +1215,6 @@ namespace BelleVia.Ui.Views
                                 if (dr2 == DialogResult.Cancel)
                                     Application.Exit();
                             }
-
-                            // storeTickets runs only after an answer that was parsed: after an
-                            // error the lists still hold the previous session's data.
-                            start = DateTime.Now;
-                            if (!response.StartsWith("Error"))
-                                storeTickets();
-                            logger.Info("storeTickets tiempo: " + (DateTime.Now - start));
                         }
 
                         Cursor.Current = Cursors.Default;
