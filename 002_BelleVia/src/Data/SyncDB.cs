@@ -659,8 +659,8 @@ namespace BelleVia.Data
 
         /// <summary>
         /// Marks uploaded seats as sent: this terminal's id goes in the terminal field and updateR2
-        /// becomes 1; promotion, discount, sector, row and column, which the upload does not read,
-        /// keep the values stored. Seats no longer in ca_localidad are skipped.
+        /// becomes 1; the other columns keep the values stored. Seats no longer in ca_localidad are
+        /// skipped.
         /// </summary>
         private void updateTicketResponse(SqlCeConnection databaseConnection, List<Seat> updatedR2Seats)
         {
@@ -679,8 +679,8 @@ namespace BelleVia.Data
                             if (resultSet.Seek(DbSeekOptions.FirstEqual, s.TicketCode))
                             {
                                 resultSet.Read();
-                                resultSet.SetValues(s.TicketCode, s.AccesPointId, s.EventId, s.SessionId, resultSet.GetValue(resultSet.GetOrdinal("idPromocion")), resultSet.GetValue(resultSet.GetOrdinal("idDescuento")),
-                                    resultSet.GetValue(resultSet.GetOrdinal("nombreSector")), resultSet.GetValue(resultSet.GetOrdinal("fila")), resultSet.GetValue(resultSet.GetOrdinal("columna")), s.Status, s.LastUpdate, _deviceService.getDeviceId(), 1);
+                                resultSet.SetString(resultSet.GetOrdinal("terminalAct"), _deviceService.getDeviceId());
+                                resultSet.SetInt32(resultSet.GetOrdinal("updateR2"), 1);
                                 resultSet.Update();
                             }
                         }
