@@ -37,7 +37,7 @@ namespace BelleVia.Tests
         private readonly StringWriter _requests = new StringWriter();
         private readonly StandardKernel _kernel;
         private readonly ApplicationRuntimeContext _context;
-        private readonly string[] _processesBefore = ProcessCE.GetProcesses().Select(p => p.FullPath).ToArray();
+        private readonly string[] _processesBefore = RunningProcesses();
 
         public AccessControlTests()
         {
@@ -80,8 +80,7 @@ namespace BelleVia.Tests
             System.Threading.Monitor.Exit(locker);
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                 form.Dispose();
-            foreach (ProcessInfo process in ProcessCE.GetProcesses().Where(p => p.FullPath.Contains("Wedge") && !_processesBefore.Contains(p.FullPath)))
-                process.Kill();
+            EndWedgesStartedSince(_processesBefore);
             Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(@"Software\Pellavan", false);
             _kernel.Dispose();
             _server.Stop();

@@ -9,7 +9,6 @@ using BelleVia.Data;
 using BelleVia.Ui.Views;
 using Microsoft.Win32;
 using Ninject;
-using Terranova.API;
 using TicketServerStandIn;
 using Xunit;
 using static BelleVia.Tests.TestEnvironment;
@@ -26,7 +25,7 @@ namespace BelleVia.Tests
     {
         private readonly List<Form> _formsBefore = Application.OpenForms.Cast<Form>().ToList();
         private readonly List<string> _tempFiles = new List<string>();
-        private readonly string[] _processesBefore = ProcessCE.GetProcesses().Select(p => p.FullPath).ToArray();
+        private readonly string[] _processesBefore = RunningProcesses();
         private TicketServer _server;
         private StandardKernel _kernel;
         private DialogDriver _dialogs;
@@ -43,9 +42,7 @@ namespace BelleVia.Tests
                 _kernel.Dispose();
             foreach (string file in _tempFiles)
                 File.Delete(file);
-            // The ticket information screen starts the scanner's wedge when none runs; end it if this test did.
-            foreach (ProcessInfo process in ProcessCE.GetProcesses().Where(p => p.FullPath.Contains("Wedge") && !_processesBefore.Contains(p.FullPath)))
-                process.Kill();
+            EndWedgesStartedSince(_processesBefore);
         }
 
         // ---- Job 1: online load ----

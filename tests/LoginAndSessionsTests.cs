@@ -16,7 +16,6 @@ using BelleVia.Service;
 using BelleVia.Ui.Presenters;
 using BelleVia.Ui.Views;
 using Ninject;
-using Terranova.API;
 using TicketServerStandIn;
 using Xunit;
 using static BelleVia.Tests.TestEnvironment;
@@ -44,7 +43,7 @@ namespace BelleVia.Tests
             _kernel = TestEnvironment.CreateKernel(_server);
             _context = _kernel.Get<ApplicationRuntimeContext>();
             _viewContext = _kernel.Get<ViewContext>();
-            _processesBefore = ProcessCE.GetProcesses().Select(p => p.FullPath).ToArray();
+            _processesBefore = RunningProcesses();
 
             // What an accepted licence leaves behind: the key and this terminal's id.
             using (Microsoft.Win32.Registry.LocalMachine.CreateSubKey("Software")) { }
@@ -58,9 +57,7 @@ namespace BelleVia.Tests
         {
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                 form.Dispose();
-            // Access control starts the scanner's wedge when none runs; end it if this test did.
-            foreach (ProcessInfo process in ProcessCE.GetProcesses().Where(p => p.FullPath.Contains("Wedge") && !_processesBefore.Contains(p.FullPath)))
-                process.Kill();
+            EndWedgesStartedSince(_processesBefore);
             Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(@"Software\Pellavan", false);
             _kernel.Dispose();
             _server.Stop();

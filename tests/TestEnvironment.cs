@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using BelleVia.Configuration;
 using BelleVia.Modules;
 using Ninject;
+using Terranova.API;
 using TicketServerStandIn;
 
 // The tests share one database file and one display: they run one at a time.
@@ -40,6 +41,23 @@ namespace BelleVia.Tests
             var server = new TicketServer();
             server.Start(FreePort(), OutputPath("data.txt"), Path.GetTempFileName());
             return server;
+        }
+
+        /// <summary>
+        /// The paths of the processes running now, to tell later which scanner wedges a test started.
+        /// </summary>
+        public static string[] RunningProcesses()
+        {
+            return ProcessCE.GetProcesses().Select(p => p.FullPath).ToArray();
+        }
+
+        /// <summary>
+        /// The screens start the scanner's wedge when none runs; this ends those a test started.
+        /// </summary>
+        public static void EndWedgesStartedSince(string[] processesBefore)
+        {
+            foreach (ProcessInfo process in ProcessCE.GetProcesses().Where(p => p.FullPath.Contains("Wedge") && !processesBefore.Contains(p.FullPath)))
+                process.Kill();
         }
 
         public static T Find<T>(Control root, string name) where T : Control
