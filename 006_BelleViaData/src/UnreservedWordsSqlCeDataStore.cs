@@ -17,11 +17,9 @@ namespace BelleVia.Data
             {
                 if (_reservedWords == null)
                 {
-                    string[] reservedWords = base.ReservedWords;
-
                     // Comparison ignores case, so any casing of COUNT is dropped and then left
                     // unquoted in generated queries.
-                    _reservedWords = reservedWords.Where(r => !string.Equals(r, "COUNT", System.StringComparison.InvariantCultureIgnoreCase)).ToArray();
+                    _reservedWords = base.ReservedWords.Where(r => !string.Equals(r, "COUNT", System.StringComparison.InvariantCultureIgnoreCase)).ToArray();
                 }
 
                 return _reservedWords;
