@@ -152,9 +152,9 @@ namespace MiveRix.Embedded.CameraCapture {
 		[DllImport(CameraAPIAssembly.DLL ,EntryPoint="camTriggerFocus", CharSet=CharSet.Unicode)]
 		private static extern CamResult CamTriggerFocus();
 		[DllImport(CameraAPIAssembly.DLL ,EntryPoint="camRegisterCallback", CharSet=CharSet.Unicode)]
-		private static extern CamResult CamFrameProcessDelegate([MarshalAs(UnmanagedType.FunctionPtr)] FrameProcessedDelegate FrameProcessPtr);
+		private static extern CamResult CamRegisterCallback([MarshalAs(UnmanagedType.FunctionPtr)] FrameProcessedDelegate FrameProcessPtr);
         [DllImport(CameraAPIAssembly.DLL, EntryPoint = "camRegisterMediaTypeCallback", CharSet = CharSet.Unicode)]
-        private static extern CamResult CamMediaTypeSetDelagate([MarshalAs(UnmanagedType.FunctionPtr)] MediaTypeSetDelegate MediaTypeSetPtr);
+        private static extern CamResult CamRegisterMediaTypeCallback([MarshalAs(UnmanagedType.FunctionPtr)] MediaTypeSetDelegate MediaTypeSetPtr);
         #endregion
 		public class CamResultException:System.Exception {
 			//Internal Constructor
@@ -694,9 +694,9 @@ namespace MiveRix.Embedded.CameraCapture {
                 // later callback would then go through a dangling pointer. The same applies to the
                 // frame callback below.
                 m_MediaTypeSetCallback = new MediaTypeSetDelegate(MediaTypeSetCallback);
-                LastCamResult(CamMediaTypeSetDelagate(m_MediaTypeSetCallback));
+                LastCamResult(CamRegisterMediaTypeCallback(m_MediaTypeSetCallback));
                 m_FrameProcessedCallback = new FrameProcessedDelegate(FrameProcessCallback);
-                LastCamResult(CamFrameProcessDelegate(m_FrameProcessedCallback));
+                LastCamResult(CamRegisterCallback(m_FrameProcessedCallback));
             } catch (System.Exception) {
                 throw;
             }
