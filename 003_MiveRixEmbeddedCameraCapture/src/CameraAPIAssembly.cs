@@ -241,8 +241,7 @@ namespace MiveRix.Embedded.CameraCapture {
                 // A value with no matching case, such as an int the native side returns outside
                 // the enum, leaves the builder empty. The message then reads " : RC=" followed by
                 // the number.
-                string _str = str.ToString();
-                return _str;
+                return str.ToString();
             } catch (System.Exception) {
                 throw;
             }
