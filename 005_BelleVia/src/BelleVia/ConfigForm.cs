@@ -116,7 +116,7 @@ namespace BelleVia
             buttonCargar.Visible = false;
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void buttonArchivo_Click(object sender, EventArgs e)
         {
             if (MessageBox.Show("Se va a borrar el contenido de la base de datos actual y cargar un nuevo archivo " +
                     "¿Quiere continuar?", "Borrar datos y cargar archivo", MessageBoxButtons.YesNo,
@@ -189,7 +189,7 @@ namespace BelleVia
                 MessageBox.Show("Error al conectar a BD: " + e.Message);
                 // False after the message. When the load starts from buttonCargar_Click, the form
                 // then returns to EventsForm without fetching any session. When it starts from
-                // button1_Click, loadFile is skipped.
+                // buttonArchivo_Click, loadFile is skipped.
                 return false;
             }
         }
@@ -1026,7 +1026,7 @@ namespace BelleVia
             this.buttonArchivo.Size = new System.Drawing.Size(100, 40);
             this.buttonArchivo.TabIndex = 7;
             this.buttonArchivo.Text = "Archivo";
-            this.buttonArchivo.Click += new System.EventHandler(this.button1_Click);
+            this.buttonArchivo.Click += new System.EventHandler(this.buttonArchivo_Click);
             // 
             // labelListadoSesiones
             // 
