@@ -234,7 +234,7 @@ namespace BelleVia.Ui.Views
         /// <summary>
         /// Carga de ficheros .dat
         /// </summary>
-        private void button1_Click(object sender, EventArgs e)
+        private void buttonArchivo_Click(object sender, EventArgs e)
         {
             DialogResult dr = MessageBox.Show(ResourceSet.GetString("CONFIG_FORM_BUTTON_ARCHIVO_QUESTION_MESSAGE", true),
                 ResourceSet.GetString("CONFIG_FORM_BUTTON_ARCHIVO_QUESTION_TITLE", true),
@@ -1122,7 +1122,7 @@ namespace BelleVia.Ui.Views
         /// Loads the selected sessions. The database is wiped once, then each session's tickets are
         /// downloaded, parsed and stored in turn, so the data of all selected sessions accumulates.
         /// </summary>
-        private void menuItem1_Click(object sender, EventArgs e)
+        private void menuItemCargar_Click(object sender, EventArgs e)
         {
             string response = string.Empty;
             IEnumerator enumerator;
@@ -1291,7 +1291,7 @@ namespace BelleVia.Ui.Views
             this.buttonArchivo.Size = new System.Drawing.Size(100, 40);
             this.buttonArchivo.TabIndex = 7;
             this.buttonArchivo.Text = "Archivo";
-            this.buttonArchivo.Click += new System.EventHandler(this.button1_Click);
+            this.buttonArchivo.Click += new System.EventHandler(this.buttonArchivo_Click);
             // 
             // labelListadoSesiones
             // 
@@ -1387,7 +1387,7 @@ namespace BelleVia.Ui.Views
             // 
             this.menuItemCargar.Enabled = false;
             this.menuItemCargar.Text = "";
-            this.menuItemCargar.Click += new System.EventHandler(this.menuItem1_Click);
+            this.menuItemCargar.Click += new System.EventHandler(this.menuItemCargar_Click);
             // 
             // menuItemCancelar
             // 
