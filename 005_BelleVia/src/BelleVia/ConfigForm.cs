@@ -311,7 +311,7 @@ namespace BelleVia
                                         if (ap_name.Length > 40)
                                         { ap_name = ap_name.Substring(0, 40); }
                                         AccessPoint ap = new AccessPoint(Convert.ToInt32(elementos[1]), ap_name,
-                                                Convert.ToInt32(lastEventId), Convert.ToInt32(lastSessionId));
+                                                lastEventId, lastSessionId);
 
                                         try
                                         {
@@ -483,7 +483,7 @@ namespace BelleVia
                             if (ap_name.Length > 40)
                             { ap_name = ap_name.Substring(0, 40); }
                             AccessPoint ap = new AccessPoint(Convert.ToInt32(elementos[1]), ap_name,
-                                    Convert.ToInt32(lastEventId), Convert.ToInt32(lastSessionId));
+                                    lastEventId, lastSessionId);
                             puntosAcceso.Add(ap);
                             break;
                         // Promociones
@@ -503,7 +503,7 @@ namespace BelleVia
                         // Localidades
                         case (Constant.LineType.ST):
                             //CODIGO - ID GATE - ESTADO - EVENTO_ID - SESION_ID
-                            Seat asiento = new Seat(Convert.ToInt32(lastEventId), Convert.ToInt32(lastSessionId),
+                            Seat asiento = new Seat(lastEventId, lastSessionId,
                                     Convert.ToInt32(elementos[2]), elementos[1].Trim(),
                                     Convert.ToInt32(elementos[3]));
 
