@@ -445,7 +445,7 @@ namespace BelleVia.Ui.Views
 
                                         // The access point takes the event and session of the
                                         // latest event line.
-                                        var puntoAcceso = new AccessPoint(Convert.ToInt32(tokens[1]), nombreAccessPoint, Convert.ToInt32(eventoId), Convert.ToInt32(eventoSessionId));
+                                        var puntoAcceso = new AccessPoint(Convert.ToInt32(tokens[1]), nombreAccessPoint, eventoId, eventoSessionId);
                                         try
                                         {
                                             var puntoAccesoRecord = puntoAccesoResult.CreateRecord();
@@ -610,7 +610,7 @@ namespace BelleVia.Ui.Views
                             var nombreAccessPoint = tokens[2].Replace('"', ' ');
                             if (nombreAccessPoint.Length > 40)
                                 nombreAccessPoint = nombreAccessPoint.Substring(0, 40);
-                            var puntoAcceso = new AccessPoint(Convert.ToInt32(tokens[1]), nombreAccessPoint, Convert.ToInt32(eventoId), Convert.ToInt32(eventoSessionId));
+                            var puntoAcceso = new AccessPoint(Convert.ToInt32(tokens[1]), nombreAccessPoint, eventoId, eventoSessionId);
                             puntosAcceso.Add(puntoAcceso);
                             break;
                         case Constant.LineType.promocion:
@@ -636,8 +636,8 @@ namespace BelleVia.Ui.Views
                             //000000000002308094";"364";"0";"20150324125546";"0";"0";"";"";""
                             asientos.Add(new Seat
                             {
-                                EventId = Convert.ToInt32(eventoId),
-                                SessionId = Convert.ToInt32(eventoSessionId),
+                                EventId = eventoId,
+                                SessionId = eventoSessionId,
                                 AccesPointId = Convert.ToInt32(tokens[2]),
                                 TicketCode = tokens[1].Trim(),
                                 Status = Convert.ToInt32(tokens[3]),
