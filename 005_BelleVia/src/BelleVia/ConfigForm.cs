@@ -61,10 +61,10 @@ namespace BelleVia
             DateTime fecha = DateTime.Now;
             //Va a mostrar eventos con sesiones q van a empezar en los proximos 15 dias
             DateTime masQuince = fecha.AddDays(15);
-            string f = masQuince.ToString("yyyy-MM-dd");
+            string fechaHasta = masQuince.ToString("yyyy-MM-dd");
             // Asks for sessions from today through today plus 15 days. A null response is treated
             // as no events available.
-            string url = Constant.Events_search + "?dateFrom=" + fecha.ToString("yyy-MM-dd") + "&dateTo=" + f;
+            string url = Constant.Events_search + "?dateFrom=" + fecha.ToString("yyy-MM-dd") + "&dateTo=" + fechaHasta;
             string response = REST.CallRest(url, HttpMethods.GET, null, null);
             if (response != null)
             {
@@ -428,7 +428,6 @@ namespace BelleVia
         {
             int lastEventId = 0;
             int lastSessionId = 0;
-            string time = string.Empty;
             // All lists are cleared so that each response describes only the session it was
             // fetched for.
             puntosAcceso.Clear();
@@ -437,10 +436,10 @@ namespace BelleVia
             descuentos.Clear();
             asientos.Clear();
 
-            string[] result1 = response.Split('\n');
+            string[] responseLines = response.Split('\n');
             // The bar advances once per response line, including the empty element left by a
             // trailing newline.
-            double proporcion = (double)progressBar1.Maximum / result1.Length;
+            double proporcion = (double)progressBar1.Maximum / responseLines.Length;
             int counter = 0;
 
             // Resetear PB
@@ -448,7 +447,7 @@ namespace BelleVia
             labelInformativoProgressBar.Text = "Recuperando datos (2/3)";
             labelInformativoProgressBar.Refresh();
 
-            foreach (var line in result1)
+            foreach (var line in responseLines)
             {
                 string[] elementos = line.Split(';');
 
@@ -460,10 +459,9 @@ namespace BelleVia
                     {
                         // Cabecera
                         case (Constant.LineType.OB):
-                            time = elementos[2];
                             // The header time is kept in lastUpdateTime, and storeTickets writes
                             // it to both registry rows.
-                            lastUpdateTime = time;
+                            lastUpdateTime = elementos[2];
                             break;
                         //Eventos
                         case (Constant.LineType.EV):
@@ -572,7 +570,7 @@ namespace BelleVia
             lblEvent = new Label[eventos.Count()];
             lblSesionDatetime = new Label[eventos.Count()];
             cBoxSesion = new CheckBox[eventos.Count()];
-            int last_id1 = 0;
+            int lastEventId = 0;
             const int initial_position = 0;
             int position = initial_position;
             Font fontEvent = new Font("Tahoma", 9, FontStyle.Regular);
@@ -616,7 +614,7 @@ namespace BelleVia
                 // A header is drawn whenever the event id differs from the previous row. If
                 // another event's session sorts in between, the same event can get a second
                 // header. The lblEvent slots of rows without a header stay null.
-                if (last_id1 != eventos.ElementAt(i).Id)
+                if (lastEventId != eventos.ElementAt(i).Id)
                 {
                     lblEvent[i] = new System.Windows.Forms.Label();
                     lblEvent[i].BackColor = System.Drawing.Color.DarkRed;
@@ -648,7 +646,7 @@ namespace BelleVia
                 panelEventos.Controls.Add(lblSesionDatetime[i]);
 
                 position = position + elementHeight;
-                last_id1 = eventos.ElementAt(i).Id;
+                lastEventId = eventos.ElementAt(i).Id;
             }
         }
 
