@@ -682,12 +682,12 @@ namespace BelleVia.Ui.Views
             // ones use the compact sizes.
             int top = resolutionWidth > 240 ? 80 : 0;
 
-            Font fontNormal = new Font("Tahoma", (float)9, FontStyle.Regular);
-            Font fontMedium = new Font("Tahoma", (float)8, FontStyle.Regular);
-            Font fontMediumlarge = new Font("Tahoma", (float)8, FontStyle.Regular);
-            Size sizeLarge = resolutionWidth > 240 ? new Size(450, 40) : new Size(205, 18);
-            Size sizeMedium = resolutionWidth > 240 ? new Size(200, 40) : new Size(100, 18);
-            Size sizeMediumlarge = resolutionWidth > 240 ? new Size(200, 40) : new Size(100, 18);
+            Font fontEvent = new Font("Tahoma", 9, FontStyle.Regular);
+            Font fontDatetime = new Font("Tahoma", 8, FontStyle.Regular);
+            Font fontSesion = new Font("Tahoma", 8, FontStyle.Regular);
+            Size sizeLblEvent = resolutionWidth > 240 ? new Size(450, 40) : new Size(205, 18);
+            Size sizeLblDatetime = resolutionWidth > 240 ? new Size(200, 40) : new Size(100, 18);
+            Size sizeChckBoxSesion = resolutionWidth > 240 ? new Size(200, 40) : new Size(100, 18);
             int topInterval = resolutionWidth > 240 ? 40 : 20;
             int eventInterval = resolutionWidth > 240 ? 45 : 25;
             int horizontalDistance = resolutionWidth > 240 ? 210 : 100;
@@ -706,11 +706,11 @@ namespace BelleVia.Ui.Views
                     panelEventos.Controls.Add(new Label
                     {
                         Name = "lbEvent" + i,
-                        Font = fontNormal,
+                        Font = fontEvent,
                         BackColor = Color.DarkRed,
                         ForeColor = Color.White,
                         Location = new Point(0, top),
-                        Size = sizeLarge,
+                        Size = sizeLblEvent,
                         Text = eventos.ElementAt(i).EventTitle
                     });
 
@@ -720,9 +720,9 @@ namespace BelleVia.Ui.Views
                     cBoxSesion[i] = new CheckBox
                     {
                         Name = "cBoxSesion" + i,
-                        Font = fontMediumlarge,
+                        Font = fontSesion,
                         Location = new Point(0, top),
-                        Size = sizeMediumlarge,
+                        Size = sizeChckBoxSesion,
                         Text = eventos.ElementAt(i).SessionName
                     };            
                           
@@ -731,9 +731,9 @@ namespace BelleVia.Ui.Views
                     panelEventos.Controls.Add(new Label
                     {
                         Name = "lblSesionDatetime" + i,
-                        Font = fontMedium,
+                        Font = fontDatetime,
                         Location = new Point(horizontalDistance, top),
-                        Size = sizeMedium,
+                        Size = sizeLblDatetime,
                         Text = Utils.getFormattedDatetime(eventos.ElementAt(i).SessionDate),
                         TextAlign = ContentAlignment.TopRight
                     });
