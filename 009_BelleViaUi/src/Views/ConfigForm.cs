@@ -907,26 +907,26 @@ namespace BelleVia.Ui.Views
         /// </summary>
         private void IncrementProgressBar(double prop, int value)
         {
-            int valueChange = 0;
+            int realValue = 0;
 
             if (prop < 1)
             {
-                valueChange = (int)Math.Round(prop * value) * 5;
+                realValue = (int)Math.Round(prop * value) * 5;
             }
             else
             {
                 // With prop of at least 1 the value is plain proportional. Six deletes on a bar of
                 // 100 give prop of about 16.67, so after the third delete round(50.0) sets 50.
-                valueChange = (int)Math.Round(prop * value);
+                realValue = (int)Math.Round(prop * value);
             }
 
             // Equal or lower values are ignored, so the bar never moves backward until a caller
             // resets Value to 0.
-            if (valueChange > progressBar1.Value)
+            if (realValue > progressBar1.Value)
             {
-                if (valueChange <= 100)
+                if (realValue <= 100)
                 {
-                    progressBar1.Value = valueChange;
+                    progressBar1.Value = realValue;
                 }
             }
         }
