@@ -234,7 +234,7 @@ namespace BelleVia.Ui.Views
         /// <summary>
         /// Carga de ficheros .dat
         /// </summary>
-        private void button1_Click(object sender, EventArgs e)
+        private void buttonArchivo_Click(object sender, EventArgs e)
         {
             DialogResult dr = MessageBox.Show(ResourceSet.GetString("CONFIG_FORM_BUTTON_ARCHIVO_QUESTION_MESSAGE", true),
                 ResourceSet.GetString("CONFIG_FORM_BUTTON_ARCHIVO_QUESTION_TITLE", true),
@@ -445,7 +445,7 @@ namespace BelleVia.Ui.Views
 
                                         // The access point takes the event and session of the
                                         // latest event line.
-                                        var puntoAcceso = new AccessPoint(Convert.ToInt32(tokens[1]), nombreAccessPoint, Convert.ToInt32(eventoId), Convert.ToInt32(eventoSessionId));
+                                        var puntoAcceso = new AccessPoint(Convert.ToInt32(tokens[1]), nombreAccessPoint, eventoId, eventoSessionId);
                                         try
                                         {
                                             var puntoAccesoRecord = puntoAccesoResult.CreateRecord();
@@ -610,7 +610,7 @@ namespace BelleVia.Ui.Views
                             var nombreAccessPoint = tokens[2].Replace('"', ' ');
                             if (nombreAccessPoint.Length > 40)
                                 nombreAccessPoint = nombreAccessPoint.Substring(0, 40);
-                            var puntoAcceso = new AccessPoint(Convert.ToInt32(tokens[1]), nombreAccessPoint, Convert.ToInt32(eventoId), Convert.ToInt32(eventoSessionId));
+                            var puntoAcceso = new AccessPoint(Convert.ToInt32(tokens[1]), nombreAccessPoint, eventoId, eventoSessionId);
                             puntosAcceso.Add(puntoAcceso);
                             break;
                         case Constant.LineType.promocion:
@@ -636,8 +636,8 @@ namespace BelleVia.Ui.Views
                             //000000000002308094";"364";"0";"20150324125546";"0";"0";"";"";""
                             asientos.Add(new Seat
                             {
-                                EventId = Convert.ToInt32(eventoId),
-                                SessionId = Convert.ToInt32(eventoSessionId),
+                                EventId = eventoId,
+                                SessionId = eventoSessionId,
                                 AccesPointId = Convert.ToInt32(tokens[2]),
                                 TicketCode = tokens[1].Trim(),
                                 Status = Convert.ToInt32(tokens[3]),
@@ -682,12 +682,12 @@ namespace BelleVia.Ui.Views
             // ones use the compact sizes.
             int top = resolutionWidth > 240 ? 80 : 0;
 
-            Font fontNormal = new Font("Tahoma", (float)9, FontStyle.Regular);
-            Font fontMedium = new Font("Tahoma", (float)8, FontStyle.Regular);
-            Font fontMediumlarge = new Font("Tahoma", (float)8, FontStyle.Regular);
-            Size sizeLarge = resolutionWidth > 240 ? new Size(450, 40) : new Size(205, 18);
-            Size sizeMedium = resolutionWidth > 240 ? new Size(200, 40) : new Size(100, 18);
-            Size sizeMediumlarge = resolutionWidth > 240 ? new Size(200, 40) : new Size(100, 18);
+            Font fontEvent = new Font("Tahoma", 9, FontStyle.Regular);
+            Font fontDatetime = new Font("Tahoma", 8, FontStyle.Regular);
+            Font fontSesion = new Font("Tahoma", 8, FontStyle.Regular);
+            Size sizeLblEvent = resolutionWidth > 240 ? new Size(450, 40) : new Size(205, 18);
+            Size sizeLblDatetime = resolutionWidth > 240 ? new Size(200, 40) : new Size(100, 18);
+            Size sizeChckBoxSesion = resolutionWidth > 240 ? new Size(200, 40) : new Size(100, 18);
             int topInterval = resolutionWidth > 240 ? 40 : 20;
             int eventInterval = resolutionWidth > 240 ? 45 : 25;
             int horizontalDistance = resolutionWidth > 240 ? 210 : 100;
@@ -706,11 +706,11 @@ namespace BelleVia.Ui.Views
                     panelEventos.Controls.Add(new Label
                     {
                         Name = "lbEvent" + i,
-                        Font = fontNormal,
+                        Font = fontEvent,
                         BackColor = Color.DarkRed,
                         ForeColor = Color.White,
                         Location = new Point(0, top),
-                        Size = sizeLarge,
+                        Size = sizeLblEvent,
                         Text = eventos.ElementAt(i).EventTitle
                     });
 
@@ -720,9 +720,9 @@ namespace BelleVia.Ui.Views
                     cBoxSesion[i] = new CheckBox
                     {
                         Name = "cBoxSesion" + i,
-                        Font = fontMediumlarge,
+                        Font = fontSesion,
                         Location = new Point(0, top),
-                        Size = sizeMediumlarge,
+                        Size = sizeChckBoxSesion,
                         Text = eventos.ElementAt(i).SessionName
                     };            
                           
@@ -731,9 +731,9 @@ namespace BelleVia.Ui.Views
                     panelEventos.Controls.Add(new Label
                     {
                         Name = "lblSesionDatetime" + i,
-                        Font = fontMedium,
+                        Font = fontDatetime,
                         Location = new Point(horizontalDistance, top),
-                        Size = sizeMedium,
+                        Size = sizeLblDatetime,
                         Text = Utils.getFormattedDatetime(eventos.ElementAt(i).SessionDate),
                         TextAlign = ContentAlignment.TopRight
                     });
@@ -907,26 +907,26 @@ namespace BelleVia.Ui.Views
         /// </summary>
         private void IncrementProgressBar(double prop, int value)
         {
-            int valueChange = 0;
+            int realValue = 0;
 
             if (prop < 1)
             {
-                valueChange = (int)Math.Round(prop * value) * 5;
+                realValue = (int)Math.Round(prop * value) * 5;
             }
             else
             {
                 // With prop of at least 1 the value is plain proportional. Six deletes on a bar of
                 // 100 give prop of about 16.67, so after the third delete round(50.0) sets 50.
-                valueChange = (int)Math.Round(prop * value);
+                realValue = (int)Math.Round(prop * value);
             }
 
             // Equal or lower values are ignored, so the bar never moves backward until a caller
             // resets Value to 0.
-            if (valueChange > progressBar1.Value)
+            if (realValue > progressBar1.Value)
             {
-                if (valueChange <= 100)
+                if (realValue <= 100)
                 {
-                    progressBar1.Value = valueChange;
+                    progressBar1.Value = realValue;
                 }
             }
         }
@@ -1122,7 +1122,7 @@ namespace BelleVia.Ui.Views
         /// Loads the selected sessions. The database is wiped once, then each session's tickets are
         /// downloaded, parsed and stored in turn, so the data of all selected sessions accumulates.
         /// </summary>
-        private void menuItem1_Click(object sender, EventArgs e)
+        private void menuItemCargar_Click(object sender, EventArgs e)
         {
             string response = string.Empty;
             IEnumerator enumerator;
@@ -1291,7 +1291,7 @@ namespace BelleVia.Ui.Views
             this.buttonArchivo.Size = new System.Drawing.Size(100, 40);
             this.buttonArchivo.TabIndex = 7;
             this.buttonArchivo.Text = "Archivo";
-            this.buttonArchivo.Click += new System.EventHandler(this.button1_Click);
+            this.buttonArchivo.Click += new System.EventHandler(this.buttonArchivo_Click);
             // 
             // labelListadoSesiones
             // 
@@ -1387,7 +1387,7 @@ namespace BelleVia.Ui.Views
             // 
             this.menuItemCargar.Enabled = false;
             this.menuItemCargar.Text = "";
-            this.menuItemCargar.Click += new System.EventHandler(this.menuItem1_Click);
+            this.menuItemCargar.Click += new System.EventHandler(this.menuItemCargar_Click);
             // 
             // menuItemCancelar
             // 
