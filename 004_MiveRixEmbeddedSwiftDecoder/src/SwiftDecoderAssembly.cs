@@ -16,7 +16,7 @@ namespace MiveRix.Embedded.SwiftDecoder
     internal static int m_SDResultCount = 0;
 
     /// <summary>
-    /// Zero, the same value as ResultCodes.ERR_INIT.
+    /// Returned by a native call that fails. Zero, the same value as ResultCodes.ERR_INIT.
     /// </summary>
     internal const int RESULT_OPER_FAIL = 0;
     internal const int SD_RESULT_MAX = 1;
@@ -499,7 +499,7 @@ namespace MiveRix.Embedded.SwiftDecoder
         // A zero return means the call failed. The reason is taken from the library's last error,
         // and LastDecodeResult turns any nonzero code into SDDecodeException. Every SDSet and
         // SDGet overload follows this pattern.
-        if (Set(m_SDHandle, Property, Data) == (int)ResultCodes.ERR_INIT) {
+        if (Set(m_SDHandle, Property, Data) == RESULT_OPER_FAIL) {
           LastDecodeResult(SDDecodeException.GetLastError());
         }
       } // try.
@@ -521,7 +521,7 @@ namespace MiveRix.Embedded.SwiftDecoder
     private void SDSet(UInt32 Property, [MarshalAs(UnmanagedType.FunctionPtr)] SDCallbackDelegate Data) {
 
       try {
-        if (Set(m_SDHandle, Property, Data) == (int)ResultCodes.ERR_INIT) {
+        if (Set(m_SDHandle, Property, Data) == RESULT_OPER_FAIL) {
           LastDecodeResult(SDDecodeException.GetLastError());
         }
       } // try.
@@ -533,7 +533,7 @@ namespace MiveRix.Embedded.SwiftDecoder
     private void SDSet(UInt32 Property, [MarshalAs(UnmanagedType.FunctionPtr)] SDStatusCallbackDelegate Data) {
 
       try {
-        if (Set(m_SDHandle, Property, Data) == (int)ResultCodes.ERR_INIT) {
+        if (Set(m_SDHandle, Property, Data) == RESULT_OPER_FAIL) {
           LastDecodeResult(SDDecodeException.GetLastError());
         }
       } // try.
@@ -545,7 +545,7 @@ namespace MiveRix.Embedded.SwiftDecoder
     public void SDSet(UInt32 Property, byte[] Data) {
 
       try {
-        if (Set(m_SDHandle, Property, Data) == (int)ResultCodes.ERR_INIT) {
+        if (Set(m_SDHandle, Property, Data) == RESULT_OPER_FAIL) {
           LastDecodeResult(SDDecodeException.GetLastError());
         }
       } // try.
@@ -557,7 +557,7 @@ namespace MiveRix.Embedded.SwiftDecoder
     public void SDSet(UInt32 Property, IntPtr Data) {
 
       try {
-        if (Set(m_SDHandle, Property, Data) == (int)ResultCodes.ERR_INIT) {
+        if (Set(m_SDHandle, Property, Data) == RESULT_OPER_FAIL) {
           LastDecodeResult(SDDecodeException.GetLastError());
         }
       } // try.
@@ -569,7 +569,7 @@ namespace MiveRix.Embedded.SwiftDecoder
     public void SDSet(UInt32 Property, STRUCT_CIRC_BUFFER_STATE Data) {
 
       try {
-        if (Set(m_SDHandle, Property, Data) == (int)ResultCodes.ERR_INIT) {
+        if (Set(m_SDHandle, Property, Data) == RESULT_OPER_FAIL) {
           LastDecodeResult(SDDecodeException.GetLastError());
         }
       } // try.
@@ -583,7 +583,7 @@ namespace MiveRix.Embedded.SwiftDecoder
       try {
         // The library fills Data in place and the reference is never reassigned. The caller must
         // pass an array already sized for the property.
-        if (Get(m_SDHandle,Property, Data) == (int)ResultCodes.ERR_INIT) {
+        if (Get(m_SDHandle,Property, Data) == RESULT_OPER_FAIL) {
           LastDecodeResult(SDDecodeException.GetLastError());
         }
       } // try.
@@ -595,7 +595,7 @@ namespace MiveRix.Embedded.SwiftDecoder
     public void SDGet(UInt32 Property, ref Int32 Data) {
 
       try {
-        if (Get(m_SDHandle, Property, ref Data) == (int)ResultCodes.ERR_INIT) {
+        if (Get(m_SDHandle, Property, ref Data) == RESULT_OPER_FAIL) {
           LastDecodeResult(SDDecodeException.GetLastError());
         }
       } // try.
@@ -607,7 +607,7 @@ namespace MiveRix.Embedded.SwiftDecoder
     public void SDGet(UInt32 Property, ref IntPtr Data) {
 
       try {
-        if (Get(m_SDHandle, Property, ref Data) == (int)ResultCodes.ERR_INIT) {
+        if (Get(m_SDHandle, Property, ref Data) == RESULT_OPER_FAIL) {
           LastDecodeResult(SDDecodeException.GetLastError());
         }
       } // try.
@@ -619,7 +619,7 @@ namespace MiveRix.Embedded.SwiftDecoder
     public void SDGet(UInt32 Property, ref STRUCT_POINT Data) {
 
       try {
-        if (Get(m_SDHandle, Property, ref Data) == (int)ResultCodes.ERR_INIT) {
+        if (Get(m_SDHandle, Property, ref Data) == RESULT_OPER_FAIL) {
           LastDecodeResult(SDDecodeException.GetLastError());
         }
       } // try.
@@ -631,7 +631,7 @@ namespace MiveRix.Embedded.SwiftDecoder
     public void SDGet(UInt32 Property, ref STRUCT_BOUNDS Data) {
 
       try {
-        if (Get(m_SDHandle, Property, ref Data) == (int)ResultCodes.ERR_INIT) {
+        if (Get(m_SDHandle, Property, ref Data) == RESULT_OPER_FAIL) {
           LastDecodeResult(SDDecodeException.GetLastError());
         }
       } // try.
@@ -643,7 +643,7 @@ namespace MiveRix.Embedded.SwiftDecoder
     public void SDGet(UInt32 Property, ref STRUCT_CIRC_BUFFER_STATE Data) {
 
       try {
-        if (Get(m_SDHandle, Property, ref Data) == (int)ResultCodes.ERR_INIT) {
+        if (Get(m_SDHandle, Property, ref Data) == RESULT_OPER_FAIL) {
           LastDecodeResult(SDDecodeException.GetLastError());
         }
       } // try.
@@ -691,7 +691,7 @@ namespace MiveRix.Embedded.SwiftDecoder
       try {
         // Once the handle is zero, repeated calls do nothing.
         if (m_SDHandle != IntPtr.Zero) {
-          if (Destroy(m_SDHandle) == (int)ResultCodes.ERR_INIT) {
+          if (Destroy(m_SDHandle) == RESULT_OPER_FAIL) {
             LastDecodeResult(SDDecodeException.GetLastError());
           }
           // The handle is cleared only when no exception was thrown. If the last error is nonzero,
@@ -710,7 +710,7 @@ namespace MiveRix.Embedded.SwiftDecoder
       // succeeded.
       try {
         // Decode the image sent thru property IMAGE_POINTER.
-        if (Decode(m_SDHandle) == (int)ResultCodes.ERR_INIT) {
+        if (Decode(m_SDHandle) == RESULT_OPER_FAIL) {
           LastDecodeResult(SDDecodeException.GetLastError());
         }
       } // try.
@@ -722,7 +722,7 @@ namespace MiveRix.Embedded.SwiftDecoder
     public void SDComputeAGC() {
 
       try {
-        if (ComputeAGC(m_SDHandle) == (int)ResultCodes.ERR_INIT) {
+        if (ComputeAGC(m_SDHandle) == RESULT_OPER_FAIL) {
           LastDecodeResult(SDDecodeException.GetLastError());
         }
       } // try.
