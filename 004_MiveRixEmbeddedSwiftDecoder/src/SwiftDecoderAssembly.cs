@@ -838,17 +838,17 @@ namespace MiveRix.Embedded.SwiftDecoder
       m_SDResultCount++;
       try {
         try {
-          SDGet((UInt32)SwiftDecoderAssembly.PROP_RESULT_LENGTH, ref Len);
+          SDGet(SwiftDecoderAssembly.PROP_RESULT_LENGTH, ref Len);
           // The buffer is sized from PROP_RESULT_LENGTH, so the length must be read before the
           // string. A length of 12 gives a 12-byte array, and a length of 0 gives an empty one.
           Result = new byte[Len];
-          SDGet((UInt32)SwiftDecoderAssembly.PROP_RESULT_STRING, ref Result);
-          SDGet((UInt32)SwiftDecoderAssembly.PROP_RESULT_SYMBOLOGY, ref CodeType);
+          SDGet(SwiftDecoderAssembly.PROP_RESULT_STRING, ref Result);
+          SDGet(SwiftDecoderAssembly.PROP_RESULT_SYMBOLOGY, ref CodeType);
           // When the basic symbology reads 0, CodeType is replaced by the extended value. SymbolEx
           // tells handlers which numbering CodeType follows.
           if (CodeType == 0) {
             //Use PROP_RESULT_SYMBOLOGY_EX for new Symbologies
-            SDGet((uint)SwiftDecoderAssembly.PROP_RESULT_SYMBOLOGY_EX, ref CodeType);
+            SDGet(SwiftDecoderAssembly.PROP_RESULT_SYMBOLOGY_EX, ref CodeType);
             SymbolEx = true;
           }
 
