@@ -398,7 +398,7 @@ namespace MiveRix.Embedded.SwiftDecoder
     public const UInt32 PROP_RESULT_CENTER = 0x70007002;
     public const UInt32 PROP_RESULT_SYMBOLOGY = 0x40007003;
     public const UInt32 PROP_RESULT_LENGTH = 0x40007004;
-    public const UInt32 PROP_PROP_RESULT_LINKAGE = 0x40007005;
+    public const UInt32 PROP_RESULT_LINKAGE = 0x40007005;
     public const UInt32 PROP_RESULT_MODIFIER = 0x40007006;
     public const UInt32 PROP_RESULT_STRING = 0x80007007;
     public const UInt32 PROP_RESULT_QRPOSITION = 0x40007008;
