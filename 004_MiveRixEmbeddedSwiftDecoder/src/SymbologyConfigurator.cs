@@ -72,7 +72,7 @@ namespace MiveRix.Embedded.SwiftDecoder
             Code39Checksum = 0x40010302,
             Code39FullASCII = 0x40010303,
             Code39ShortMargin = 0x40010304,
-            Code39SupressCBConflict = 0x40010306,
+            Code39SuppressCBConflict = 0x40010306,
             Code39Partial = 0x40010309,
             Code39ImproveBounds = 0x40010310,
             CodaBlockAEnable = 0x40010305,
@@ -90,7 +90,7 @@ namespace MiveRix.Embedded.SwiftDecoder
             DataMatrixSubregionTop = 0x40010409,
             DataMatrixSubregionWidth = 0x40010410,
             DataMatrixSubregionHeight = 0x40010411,
-            DataMatrixNonSequareModules = 0x40010412,
+            DataMatrixNonSquareModules = 0x40010412,
             DataMatrixShiftedTiles = 0x40010413,
             DataMatrixLowContrast = 0x40010414,
             DataMatrixBinaryImprovement = 0x40010415,
@@ -198,7 +198,7 @@ namespace MiveRix.Embedded.SwiftDecoder
             OCRPreferredOrientation = 0x40012305,
             OCRStripChecksums = 0x40012306,
             OCRCharDisable = 0x40012307,
-            OCRBusyBackround = 0x40012308,
+            OCRBusyBackground = 0x40012308,
             OCRIssueUncertain = 0x40012309,
             OCRIgnorePassportChecksums = 0x40012310,
 
@@ -298,9 +298,9 @@ namespace MiveRix.Embedded.SwiftDecoder
             /// 0x0010. A value only has meaning together with its enum type.
             /// </summary>
             Matrix25 = 0x0001,
-            Telephen = 0x0002,
+            Telepen = 0x0002,
             NEC25 = 0x0004,
-            Triopic = 0x0008,
+            Trioptic = 0x0008,
             OCR = 0x0010,
 
             HK25 = 0x0040,
