@@ -15,7 +15,7 @@ enum { ERR_INVALID_HANDLE = 1001, ERR_READ_ONLY, ERR_UNKNOWN_PROPERTY, ERR_TOO_M
        ERR_IMAGE_PROPERTY_VALUE, ERR_INSUFFICIENT_MEMORY };
 enum { CALLBACK_RESULT = 0x40003001, CALLBACK_PROGRESS, CALLBACK_TIMER, CALLBACK_STATUS,
        IMAGE_HEIGHT = 0x40004001, IMAGE_LINE_DELTA, IMAGE_POINTER = 0x40004004, IMAGE_WIDTH,
-       PROGRESS_CANCEL_PROP = 0x40006001, PROGRESS_CANCEL = 1, STATUS_COARSE_FIND_COMPLETE = 2,
+       PROP_PROGRESS_CANCEL = 0x40006001, PROGRESS_CANCEL = 1, STATUS_COARSE_FIND_COMPLETE = 2,
        MAX_PROPS = 128, BAND = 64 };
 
 typedef void (*sd_cb)(void *handle);
@@ -114,10 +114,10 @@ int SD_Decode(void *handle)
     if (!check_image(d)) return 0;
     sd_cb progress = (sd_cb)get(d, CALLBACK_PROGRESS);
     sd_status_cb status = (sd_status_cb)get(d, CALLBACK_STATUS);
-    SD_Set(d, PROGRESS_CANCEL_PROP, 0);
+    SD_Set(d, PROP_PROGRESS_CANCEL, 0);
     for (intptr_t line = 0; line < get(d, IMAGE_HEIGHT); line += BAND) {
         if (progress) progress(d);
-        if (get(d, PROGRESS_CANCEL_PROP) == PROGRESS_CANCEL) break;
+        if (get(d, PROP_PROGRESS_CANCEL) == PROGRESS_CANCEL) break;
     }
     if (status) status(d, STATUS_COARSE_FIND_COMPLETE);
     last_error = 0;
