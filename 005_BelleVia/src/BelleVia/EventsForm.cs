@@ -78,22 +78,22 @@ namespace BelleVia
             try
             {
                 // Separaciones y tamaños según la resolución de pantalla
-                int separacionEvento = 20, b = 25;
-                int separacionCheck = 20, separacionLabelNomSesion = 95, separacionSesion = 100, widthEvento = 205, c = 18, d = 18, e = 100;
+                int separacionEvento = 20, separacionTituloEvento = 25;
+                int separacionCheck = 20, separacionLabelNomSesion = 95, separacionSesion = 100, widthEvento = 205, heightSesion = 18, heightEvento = 18, widthFechaSesion = 100;
 
                 // Screens wider than 240 pixels get roughly doubled spacing and widths; for
                 // example, an event header becomes 440 wide instead of 205.
                 if (resolutionWidth > 240)
                 {
                     separacionEvento = 40;
-                    b = 45;
+                    separacionTituloEvento = 45;
                     separacionCheck = 40;
                     separacionLabelNomSesion = 200;
                     separacionSesion = 200;
                     widthEvento = 240 + 200;
-                    c = 60;
-                    d = 40;
-                    e = 210;
+                    heightSesion = 60;
+                    heightEvento = 40;
+                    widthFechaSesion = 210;
                 }
 
                 using (SqlCeResultSet res = Database.SelectQuery(connection, Constant.Tabla_evento))
@@ -111,8 +111,8 @@ namespace BelleVia
                         int rows = res.ResultSetView.Count;
                         Label[] labelsEvento = new Label[rows];
                         Label[] labelsSession = new Label[rows];
-                        Label[] labelsSessionName = new Label[rows];
-                        int idEvent1 = 0;
+                        Label[] labelsSessionDate = new Label[rows];
+                        int idEventoAnterior = 0;
 
                         int j = 0;
 
@@ -126,9 +126,9 @@ namespace BelleVia
                             int idSesion = res.GetInt32(colIdSesion);
 
                             // A new event header is drawn only when the event id changes from the
-                            // previous row, so rows must arrive grouped by event. idEvent1 starts
-                            // at 0, so the first row gets a header unless its event id is 0.
-                            if (idEvent1 != idEvento)
+                            // previous row, so rows must arrive grouped by event. idEventoAnterior
+                            // starts at 0, so the first row gets a header unless its event id is 0.
+                            if (idEventoAnterior != idEvento)
                             {
                                 labelsEvento[i] = new System.Windows.Forms.Label();
                                 labelsEvento[i].BackColor = System.Drawing.Color.DarkRed;
@@ -137,13 +137,13 @@ namespace BelleVia
                                 labelsEvento[i].Location = new System.Drawing.Point(0, j);
                                 labelsEvento[i].Name = "lbEvent" + i;
 
-                                labelsEvento[i].Size = new System.Drawing.Size(widthEvento, d);
+                                labelsEvento[i].Size = new System.Drawing.Size(widthEvento, heightEvento);
                                 labelsEvento[i].Text = titulo;
                                 this.panelListado.Controls.Add(labelsEvento[i]);
 
                                 // j is the running vertical position in the panel; every control
                                 // placed below advances it.
-                                j += b;
+                                j += separacionTituloEvento;
                             }
 
                             labelsSession[i] = new System.Windows.Forms.Label();
@@ -151,20 +151,20 @@ namespace BelleVia
                             labelsSession[i].Location = new System.Drawing.Point(0, j);
                             labelsSession[i].Name = "lblSesionName" + i;
 
-                            labelsSession[i].Size = new System.Drawing.Size(separacionLabelNomSesion, c);
+                            labelsSession[i].Size = new System.Drawing.Size(separacionLabelNomSesion, heightSesion);
                             labelsSession[i].Text = nombreSesion;
                             this.panelListado.Controls.Add(labelsSession[i]);
 
-                            labelsSessionName[i] = new System.Windows.Forms.Label();
-                            labelsSessionName[i].Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular);
-                            labelsSessionName[i].Location = new System.Drawing.Point(separacionSesion, j);
-                            labelsSessionName[i].Name = "lblSesionDatetime" + i;
-                            labelsSessionName[i].Text = Utils.getFormattedDatetime(fechaSesion);
-                            labelsSessionName[i].TextAlign = System.Drawing.ContentAlignment.MiddleRight;
+                            labelsSessionDate[i] = new System.Windows.Forms.Label();
+                            labelsSessionDate[i].Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular);
+                            labelsSessionDate[i].Location = new System.Drawing.Point(separacionSesion, j);
+                            labelsSessionDate[i].Name = "lblSesionDatetime" + i;
+                            labelsSessionDate[i].Text = Utils.getFormattedDatetime(fechaSesion);
+                            labelsSessionDate[i].TextAlign = System.Drawing.ContentAlignment.MiddleRight;
 
-                            labelsSessionName[i].Size = new System.Drawing.Size(e, c);
+                            labelsSessionDate[i].Size = new System.Drawing.Size(widthFechaSesion, heightSesion);
 
-                            this.panelListado.Controls.Add(labelsSessionName[i]);
+                            this.panelListado.Controls.Add(labelsSessionDate[i]);
 
                             using (SqlCeCommand cmd = new SqlCeCommand(Constant.SelectPA, connection))
                             {
@@ -234,7 +234,7 @@ namespace BelleVia
                             j += separacionEvento;
                             // Remembered so the next row can tell whether it belongs to the same
                             // event.
-                            idEvent1 = idEvento;
+                            idEventoAnterior = idEvento;
 
                         }
                         // Empties the global selection once every session's points are ticked
