@@ -100,10 +100,10 @@ namespace BelleVia.Ui.Views
 			int marginAccessPoint = screenWidth > 240 ? 40 : 20;
 			int sessionDateLeft = screenWidth > 240 ? 210 : 100;
 			int containerWidth = screenWidth > 240 ? 420 : 205;
-			int heigthMonitoreo = screenWidth > 240 ? 40 : 18;
+			int heightLabelEvent = screenWidth > 240 ? 40 : 18;
 			int sessionNameWidth = screenWidth > 240 ? 180 : 95;
 			int sessionDateWidth = screenWidth > 240 ? 190 : 100;
-			int heigthSession = screenWidth > 240 ? 40 : 18;
+			int heightSession = screenWidth > 240 ? 40 : 18;
 			Size containerSize = screenWidth > 240 ? new Size(420, 40) : new Size(195, 18);
 
 			try
@@ -128,7 +128,7 @@ namespace BelleVia.Ui.Views
 								Font = new Font("Tahoma", 9F, FontStyle.Regular),
 								ForeColor = Color.White,
 								Location = new Point(0, lastPosY),
-								Size = new Size(containerWidth, heigthMonitoreo),
+								Size = new Size(containerWidth, heightLabelEvent),
 								Text = loEvent.EventTitle,
 							});
 							lastPosY += paddingLabelEvent;
@@ -137,14 +137,14 @@ namespace BelleVia.Ui.Views
 						{
 							Font = new Font("Tahoma", 8F, FontStyle.Regular),
 							Location = new Point(0, lastPosY),
-							Size = new Size(sessionNameWidth, heigthSession),
+							Size = new Size(sessionNameWidth, heightSession),
 							Text = loEvent.SessionName,
 						});
 						panelListado.Controls.Add(new Label
 						{
 							Font = new Font("Tahoma", 8F, FontStyle.Regular),
 							Location = new Point(sessionDateLeft, lastPosY),
-							Size = new Size(sessionDateWidth, heigthSession),
+							Size = new Size(sessionDateWidth, heightSession),
 							Text = Utils.getFormattedDatetime(loEvent.SessionDate),
 							TextAlign = ContentAlignment.TopRight
 						});
