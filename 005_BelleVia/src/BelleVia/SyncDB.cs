@@ -345,10 +345,10 @@ namespace BelleVia
                             lastUpdateTime = res[2];
                             break;
                         case Constant.LineType.EV: // In this part we can obtain the events changed to notify the user
-                            String sessionName = res[3];
+                            String sessionDate = res[3];
                             // Quotes become spaces rather than being removed, so the text length
                             // is kept.
-                            Event nuevoEvento = new Event(Convert.ToInt32(res[1]), Convert.ToInt32(res[2]), sessionName, res[4].Replace('"', ' '), res[5].Replace('"', ' '));
+                            Event nuevoEvento = new Event(Convert.ToInt32(res[1]), Convert.ToInt32(res[2]), sessionDate, res[4].Replace('"', ' '), res[5].Replace('"', ' '));
                             idEvento = nuevoEvento.Id;
                             idSesion = nuevoEvento.SessionId;
                             eventos.Add(nuevoEvento);
@@ -356,7 +356,7 @@ namespace BelleVia
                         case Constant.LineType.AP: // Getting the ticket offices
                             // AP and ST lines take the event and session from the most recent EV
                             // line. Lines that come before any EV line get 0 for both.
-                            AccessPoint puntoAcceso = new AccessPoint(Convert.ToInt32(res[1]), res[2].Replace('"', ' '), Convert.ToInt32(idEvento), Convert.ToInt32(idSesion));
+                            AccessPoint puntoAcceso = new AccessPoint(Convert.ToInt32(res[1]), res[2].Replace('"', ' '), idEvento, idSesion);
                             puntosAcceso.Add(puntoAcceso);
                             break;
                         case Constant.LineType.PR: // Getting the promotions
@@ -371,7 +371,7 @@ namespace BelleVia
                             // ST needs at least ten fields. Field 1 is the ticket code, 2 the
                             // access point, 3 the status, 4 the date, 5 the promotion, 6 the
                             // discount and 7 to 9 the sector, row and column.
-                            Seat nuevoAsiento = new Seat(Convert.ToInt32(idEvento), Convert.ToInt32(idSesion), Convert.ToInt32(res[2]), res[1].Trim(), Convert.ToInt32(res[3]));
+                            Seat nuevoAsiento = new Seat(idEvento, idSesion, Convert.ToInt32(res[2]), res[1].Trim(), Convert.ToInt32(res[3]));
                             if (res[4].Length > 0)
                             {
                                 nuevoAsiento.LastUpdate = res[4];
@@ -469,27 +469,27 @@ namespace BelleVia
                             if (results.Seek(DbSeekOptions.FirstEqual, localidad.TicketCode))
                             {
                                 results.Read();
-                                int estado = 0;
+                                int updateR2 = 0;
                                 // Status 8 sets the last column to 1. Downloaded seats get an
                                 // empty terminal, since this device did not validate them.
                                 if (localidad.Status == 8)
                                 {
-                                    estado = 1;
+                                    updateR2 = 1;
                                 } 
                                 // Thirteen values in table column order. Adding a column to
                                 // ca_localidad means changing both this call and the insert below.
-                                results.SetValues(localidad.TicketCode, localidad.AccesPointId, localidad.EventId, localidad.SessionId, localidad.PromotionId, localidad.DiscountId, localidad.Sector, localidad.Row, localidad.Column, localidad.Status, localidad.LastUpdate, "", estado);
+                                results.SetValues(localidad.TicketCode, localidad.AccesPointId, localidad.EventId, localidad.SessionId, localidad.PromotionId, localidad.DiscountId, localidad.Sector, localidad.Row, localidad.Column, localidad.Status, localidad.LastUpdate, "", updateR2);
                                 results.Update();
                             }
                             else
                             {
                                 SqlCeUpdatableRecord record = results.CreateRecord();
-                                int estado = 0;
+                                int updateR2 = 0;
                                 if (localidad.Status == 8)
                                 {
-                                    estado = 1;
+                                    updateR2 = 1;
                                 }
-                                record.SetValues(localidad.TicketCode, localidad.AccesPointId, localidad.EventId, localidad.SessionId, localidad.PromotionId, localidad.DiscountId, localidad.Sector, localidad.Row, localidad.Column, localidad.Status, localidad.LastUpdate, "", estado);
+                                record.SetValues(localidad.TicketCode, localidad.AccesPointId, localidad.EventId, localidad.SessionId, localidad.PromotionId, localidad.DiscountId, localidad.Sector, localidad.Row, localidad.Column, localidad.Status, localidad.LastUpdate, "", updateR2);
                                 results.Insert(record);
                             }
                         }
