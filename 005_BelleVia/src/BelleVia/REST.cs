@@ -39,7 +39,7 @@ namespace BelleVia
             // The timestamp is local time with 14 digits and no zone. This one value feeds both
             // the signature and the OB_Date header, so both must come from it.
             string timestamp = myDateTime.ToString("yyyyMMddHHmmss");
-            string prueba = string.Empty;
+            string url = string.Empty;
             // Validate calls swap "accessControl" for "terminal" in both the signed path and the
             // requested URL. The signature covers the resource path plus the method, not the full
             // endpoint URL.
@@ -47,15 +47,15 @@ namespace BelleVia
             {
                 _authorizationSignature = BuildAuthorization(BelleVia.Properties.Resources.uriRest.Trim().Replace("accessControl", "terminal") + method, httpMethod, _password, timestamp);
 
-                prueba = _endpoint.Replace("accessControl", "terminal") + method;
+                url = _endpoint.Replace("accessControl", "terminal") + method;
             }
             else
             {
                 _authorizationSignature = BuildAuthorization(BelleVia.Properties.Resources.uriRest.Trim() + method, httpMethod, _password, timestamp);
 
-                prueba = _endpoint + method;
+                url = _endpoint + method;
             }
-            HttpWebRequest request = CreateRequest(prueba, httpMethod, data, contentType, _userEntity, _authorizationSignature, timestamp);
+            HttpWebRequest request = CreateRequest(url, httpMethod, data, contentType, _userEntity, _authorizationSignature, timestamp);
             string responseAsString = string.Empty;
             HttpWebResponse response = null;
             try
@@ -131,7 +131,7 @@ namespace BelleVia
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
             // The verb sent is the enum member's name, so HttpMethods members must be spelled
             // exactly as HTTP verbs.
-            request.Method = Enum.ToObject(typeof(HttpMethods), method).ToString();
+            request.Method = method.ToString();
             // The header takes the form "OB_HMAC " followed by the base64 signature.
             StringBuilder myAuthorization = new StringBuilder("OB_HMAC ");
             myAuthorization.Append(authorizationSignature);
@@ -196,7 +196,7 @@ namespace BelleVia
         {
             // The string signed is the verb, timestamp and path joined by "\n", e.g. "POST\n<14
             // digits>\n/api/...". Changing the order or the separators changes the signature.
-            StringBuilder toEncrypt = new StringBuilder(Enum.ToObject(typeof(HttpMethods), method).ToString() + "\n");
+            StringBuilder toEncrypt = new StringBuilder(method.ToString() + "\n");
             toEncrypt.Append(timestamp).Append("\n");
             toEncrypt.Append(uri);
             // HMAC-SHA1 gives 20 bytes, which become 28 base64 characters. Both the key and the
