@@ -12,8 +12,7 @@ namespace BelleVia
         private SqlCeConnection GetConnection()
         {
             // The connection is returned unopened; the caller opens it and owns disposal.
-            SqlCeConnection connection = new SqlCeConnection("Data source=" + Utils.ApplicationPath + "\\PellavanAC.sdf;Password=YOUR_DB_PASSWORD;Persist Security Info=True");
-            return connection;
+            return new SqlCeConnection("Data source=" + Utils.ApplicationPath + "\\PellavanAC.sdf;Password=YOUR_DB_PASSWORD;Persist Security Info=True");
         }
 
         public static SqlCeResultSet SelectQuery(SqlCeConnection connection, String tabla)
@@ -26,8 +25,7 @@ namespace BelleVia
             {
                 // The result set outlives the command, so the connection must stay open while it
                 // is read.
-                SqlCeResultSet rs = command.ExecuteResultSet(ResultSetOptions.Scrollable);
-                return rs;
+                return command.ExecuteResultSet(ResultSetOptions.Scrollable);
             }
         }
 
