@@ -10,15 +10,14 @@ namespace BelleVia
 
         public Event() { }
         /// <summary>
-        /// SessionDate is stored as the given string and never parsed. The evenTitle argument sets
-        /// EventTitle.
+        /// SessionDate is stored as the given string and never parsed.
         /// </summary>
-        public Event(int id, int sessionId, string sessionDate, string evenTitle, string sessionName)
+        public Event(int id, int sessionId, string sessionDate, string eventTitle, string sessionName)
         {
             this.Id = id;
             this.SessionId = sessionId;
             this.SessionDate = sessionDate;
-            this.EventTitle = evenTitle;
+            this.EventTitle = eventTitle;
             this.SessionName = sessionName;
         }
     }
