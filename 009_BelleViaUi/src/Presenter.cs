@@ -13,7 +13,7 @@ namespace BelleVia.Ui
         protected Presenter(TView view)
         {
             this._view = view;
-            ((IView) _view).Disposed += OnViewDisposed;
+            _view.Disposed += OnViewDisposed;
         }
 
         protected virtual void OnViewDisposed(object sender, System.EventArgs e)
@@ -51,8 +51,7 @@ namespace BelleVia.Ui
         /// </summary>
         public void Dispose()
         {
-            TView tview = this.View;
-            tview.Dispose();
+            this.View.Dispose();
         }
     }
 }
