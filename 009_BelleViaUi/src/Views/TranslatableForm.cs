@@ -134,8 +134,7 @@ namespace BelleVia.Ui.Views
 		{
 			// MessageBox.Show blocks until the user closes the box, and the chosen result is
 			// returned as is.
-			DialogResult dr = MessageBox.Show(text);
-			return dr;
+			return MessageBox.Show(text);
 		}
 
 
@@ -148,8 +147,7 @@ namespace BelleVia.Ui.Views
 		/// <returns></returns>
 		public DialogResult ShowMessage(string text, string caption)
 		{
-			DialogResult dr = MessageBox.Show(text, caption);
-			return dr;
+			return MessageBox.Show(text, caption);
 		}
 
 
@@ -165,8 +163,7 @@ namespace BelleVia.Ui.Views
 		/// <returns></returns>
 		public DialogResult ShowMessage(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
 		{
-			DialogResult dr = MessageBox.Show(text, caption, buttons, icon, defaultButton);
-			return dr;
+			return MessageBox.Show(text, caption, buttons, icon, defaultButton);
 		}
 
 
