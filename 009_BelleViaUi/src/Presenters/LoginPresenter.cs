@@ -26,11 +26,11 @@ namespace BelleVia.Ui.Presenters
             _restClientFactory = restClientFactory;
             _deviceService = deviceService;
             _syncDB = syncDB;
-            View.Load += LoginForm_Load;
-            View.Authenticate += buttonEnter_Click;
+            View.Load += OnLoad;
+            View.Authenticate += OnAuthenticate;
         }
    
-        private void LoginForm_Load(object sender, EventArgs e)
+        private void OnLoad(object sender, EventArgs e)
         {
             Configuration.IApplicationProfileCache applicationProfileCache = _context.ApplicationProfileCache;
            
@@ -41,7 +41,7 @@ namespace BelleVia.Ui.Presenters
             }
         }
 
-        void buttonEnter_Click(object sender, EventArgs e)
+        void OnAuthenticate(object sender, EventArgs e)
         {
             var username = View.Username.Trim();
             var password = View.Password.Trim(); 
@@ -106,12 +106,12 @@ namespace BelleVia.Ui.Presenters
             {
                 Cursor.Current = Cursors.Default;
                 if (ex is ArgumentException)
-                    MessageBox.Show(ex.Message.ToString(), View.ResourceSet.GetString("ARGUMENT_EXCEPTION"));
+                    MessageBox.Show(ex.Message, View.ResourceSet.GetString("ARGUMENT_EXCEPTION"));
                 else if (ex is ExternalException)
-                    MessageBox.Show(ex.Message.ToString(), View.ResourceSet.GetString("EXTERNAL_EXCEPTION"));
+                    MessageBox.Show(ex.Message, View.ResourceSet.GetString("EXTERNAL_EXCEPTION"));
                 else
                 {
-                    MessageBox.Show(ex.Message.ToString());
+                    MessageBox.Show(ex.Message);
                     throw new Exception(ex.ToString());
                 }
             }
