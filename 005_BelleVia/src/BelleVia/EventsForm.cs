@@ -171,23 +171,23 @@ namespace BelleVia
                                 cmd.Parameters.Add("@idEvento", idEvento);
                                 cmd.Parameters.Add("@idSesion", idSesion);
 
-                                using (SqlCeResultSet res1 = cmd.ExecuteResultSet(ResultSetOptions.Scrollable))
+                                using (SqlCeResultSet resPa = cmd.ExecuteResultSet(ResultSetOptions.Scrollable))
                                 {
-                                    if (res1.HasRows)
+                                    if (resPa.HasRows)
                                     {
-                                        int colIdPa = res1.GetOrdinal(Constant.Campo_idPuntoAcceso);
-                                        int colNombre = res1.GetOrdinal(Constant.Campo_nombre);
-                                        int colIdSesion1 = res1.GetOrdinal(Constant.Campo_idSesion);
-                                        int colIdEvento1 = res1.GetOrdinal(Constant.Campo_idEvento);
+                                        int colIdPa = resPa.GetOrdinal(Constant.Campo_idPuntoAcceso);
+                                        int colNombre = resPa.GetOrdinal(Constant.Campo_nombre);
+                                        int colIdSesionPa = resPa.GetOrdinal(Constant.Campo_idSesion);
+                                        int colIdEventoPa = resPa.GetOrdinal(Constant.Campo_idEvento);
 
-                                        int rows1 = res1.ResultSetView.Count;
-                                        CheckBox[] checkBoxAccessPoint = new CheckBox[rows1];
+                                        int rowsPa = resPa.ResultSetView.Count;
+                                        CheckBox[] checkBoxAccessPoint = new CheckBox[rowsPa];
 
-                                        for (int k = 0; k < rows1; k++)
+                                        for (int k = 0; k < rowsPa; k++)
                                         {
-                                            res1.Read();
-                                            int idPa = res1.GetInt32(colIdPa);
-                                            string nombrePa = res1.GetString(colNombre);
+                                            resPa.Read();
+                                            int idPa = resPa.GetInt32(colIdPa);
+                                            string nombrePa = resPa.GetString(colNombre);
 
                                             // j advances before placing, so the first check box
                                             // sits separacionCheck pixels below the session row.
