@@ -218,7 +218,7 @@ namespace BelleVia.Ui.Views
             this.buttonExit.Text = "Salir";
             this.buttonExit.Click += new System.EventHandler(buttonExit_Click);
             // 
-            // LoginForm
+            // LoginView
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
