@@ -510,7 +510,7 @@ namespace BelleVia {
         private void validateQR() {
             List<string> tickets = this.ParseTickets(this.textBoxBarcode.Text.Trim());
             int lecturasCorrectas = 0;
-            int operationsOKState = 0;
+            int lecturasYaValidadas = 0;
 
             foreach (string ticket in tickets) {
                 int result = this.ValidateBarcode(ticket);
@@ -518,7 +518,7 @@ namespace BelleVia {
                 if (result == 1) {
                     lecturasCorrectas++;
                 } else if (result == 8) {
-                    operationsOKState++;
+                    lecturasYaValidadas++;
                 }
             }
             this.entradasCorrectasEnQr = lecturasCorrectas;
@@ -528,7 +528,7 @@ namespace BelleVia {
                     PlaySound("\\Windows\\beep", System.IntPtr.Zero, 0x00020000);
                     MostrarCodigoEntrada(tickets.Count.ToString(), "Entradas:");
                 } else if (lecturasCorrectas == 0) {
-                    if (operationsOKState > 0) {
+                    if (lecturasYaValidadas > 0) {
                         this.pictureBoxQrAlert.Visible = true;
                         PlaySound("\\Windows\\error", System.IntPtr.Zero, 0x00020000);
                         MostrarCodigoEntrada(tickets.Count.ToString(), "Validadas:");
