@@ -120,7 +120,7 @@ namespace BelleVia
                         int validadas = this.selectQueryValidada(id_sesion); //Validadas
                         // Vertical steps: 20 after a one-line row, 40 after a two-line row, 25
                         // after an 18-high header.
-                        int ordinalLabelCounter = 20;
+                        int altoCounter = 20;
                         int altoNameZone = 40;
                         int incremento = 25;
 
@@ -191,7 +191,7 @@ namespace BelleVia
                         }
                         else
                         {
-                            totalSize += ordinalLabelCounter;
+                            totalSize += altoCounter;
 
                         }
 
