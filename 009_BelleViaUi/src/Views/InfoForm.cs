@@ -548,7 +548,7 @@ namespace BelleVia.Ui.Views
             }
             if (!isrun)
             {
-                Process p = Process.Start(scanWedgePath, "");
+                Process.Start(scanWedgePath, "");
             }
             this.textBoxBarcode.Text = "";
             this.textBoxBarcode.Focus();
@@ -597,7 +597,7 @@ namespace BelleVia.Ui.Views
                     }
                     if (!isrun)
                     {
-                        Process p = Process.Start(scanManWedgePath, "");
+                        Process.Start(scanManWedgePath, "");
                     }
                 }
                 this.textBoxBarcode.Text = "";
