@@ -85,7 +85,7 @@ namespace BelleVia
                 if (rs.HasRows)
                 {
                     int ordinalEvtName = rs.GetOrdinal("tituloEvento");
-                    int ordinalZoneName = rs.GetOrdinal("nombreSesion");
+                    int ordinalSesionName = rs.GetOrdinal("nombreSesion");
                     int ordinalDatetime = rs.GetOrdinal("fechaSesion");
                     int ordinalIdSesion = rs.GetOrdinal("idSesion");
                     int ordinalIdEvento = rs.GetOrdinal("idEvento");
@@ -112,7 +112,7 @@ namespace BelleVia
                         rs.Read();
 
                         string evtName = rs.GetString(ordinalEvtName);
-                        string zoneName = rs.GetString(ordinalZoneName);
+                        string sesionName = rs.GetString(ordinalSesionName);
                         string datetime = rs.GetString(ordinalDatetime);
                         int id_event = rs.GetInt32(ordinalIdEvento);
                         int id_sesion = rs.GetInt32(ordinalIdSesion);
@@ -121,7 +121,7 @@ namespace BelleVia
                         // Vertical steps: 20 after a one-line row, 40 after a two-line row, 25
                         // after an 18-high header.
                         int altoCounter = 20;
-                        int altoNameZone = 40;
+                        int altoCounterEci = 40;
                         int incremento = 25;
 
                         
@@ -187,7 +187,7 @@ namespace BelleVia
 
                         if (confirmadas > 0)
                         {
-                            totalSize += altoNameZone;
+                            totalSize += altoCounterEci;
                         }
                         else
                         {
