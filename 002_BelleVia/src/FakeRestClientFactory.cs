@@ -11,8 +11,7 @@ namespace BelleVia
 
         public IRestClient Create()
         {
-            IRestClient restClient = new FakeRestClient();
-            return restClient;
+            return new FakeRestClient();
         }
     }
 }

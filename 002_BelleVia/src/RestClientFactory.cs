@@ -30,16 +30,15 @@ namespace BelleVia
 
         public IRestClient Create()
         {
-            RestApiEndpointConfigurationElement solveEnviromentConfiguration;
+            RestApiEndpointConfigurationElement endpoint;
             // Reselects the endpoint for the current environment before every client is created,
             // so an environment change takes effect on the next call; an unknown name keeps the
             // previous endpoint.
-            if (_applicationConfiguration.RestApi.Endpoints.TryGetByName(_applicationProfileCache.Environment, out solveEnviromentConfiguration))
-                _context.Endpoint = solveEnviromentConfiguration;
+            if (_applicationConfiguration.RestApi.Endpoints.TryGetByName(_applicationProfileCache.Environment, out endpoint))
+                _context.Endpoint = endpoint;
 
             // A new client is created on each call, so each holds its own signature state.
-            var restClient = new RestClient(_applicationConfiguration, _deviceService, _eventBus, _context);
-            return restClient;
+            return new RestClient(_applicationConfiguration, _deviceService, _eventBus, _context);
         }
     }
 }

@@ -99,7 +99,7 @@ namespace BelleVia.Data
         /// <summary>
         /// Método que actualiza al bd del terminal (CompactEdition)
         /// </summary>
-        private void SyncDatabases(Object obj)
+        private void SyncDatabases(Object state)
         {
             logger.Debug("Thread SyncDatabases STARTUP");
             executeSync();
@@ -344,7 +344,7 @@ namespace BelleVia.Data
                 sqlCommand.CommandText = "SELECT * FROM ca_registro WHERE nombre = @nombre";
                 // A null name becomes an empty string, so the query runs and returns null instead
                 // of failing on a null parameter.
-                sqlCommand.Parameters.AddWithValue("@nombre", (object)campo ?? string.Empty);
+                sqlCommand.Parameters.AddWithValue("@nombre", campo ?? string.Empty);
 
                 
                 using (SqlCeResultSet resultSet = sqlCommand.ExecuteResultSet(ResultSetOptions.Scrollable))
@@ -418,15 +418,14 @@ namespace BelleVia.Data
         /// </summary>
         private FileContent parseResponse(String response)
         {
-            int e = 0;
-            int j = 0;
+            int idEvento = 0;
+            int idSesion = 0;
             List<AccessPoint> puntosAcceso = new List<AccessPoint>();
             List<Event> eventos = new List<Event>();
             List<Promotion> promociones = new List<Promotion>();
             List<Discount> descuentos = new List<Discount>();
             List<Seat> asientos = new List<Seat>();
-            String text = response;
-            String[] lines = text.Split('\n');
+            String[] lines = response.Split('\n');
             foreach (String line in lines)
             {
                 String[] parameter = line.Split(';');
@@ -452,14 +451,14 @@ namespace BelleVia.Data
                             SessionName = parameter[5].Replace('\"', ' '),// de la sesion
                         };
 
-                        e = myEvent.Id;
-                        j = myEvent.SessionId;
+                        idEvento = myEvent.Id;
+                        idSesion = myEvent.SessionId;
 
                         eventos.Add(myEvent);
                         break;
                     case Constant.LineType.PA:
                         BelleVia.Domain.Entities.AccessPoint puntoAcceso = new BelleVia.Domain.Entities.AccessPoint(Convert.ToInt32(parameter[1]), parameter[2].Replace('\"', ' ')
-                                                    , Convert.ToInt32(e), Convert.ToInt32(j));
+                                                    , idEvento, idSesion);
                         puntosAcceso.Add(puntoAcceso);
                         break;
                     case Constant.LineType.PR:
@@ -481,8 +480,8 @@ namespace BelleVia.Data
                     case Constant.LineType.ST:
                         Seat ticket = new Seat
                         {
-                            EventId = Convert.ToInt32(e),
-                            SessionId = Convert.ToInt32(j),
+                            EventId = idEvento,
+                            SessionId = idSesion,
                             AccesPointId = Convert.ToInt32(parameter[2]),
                             TicketCode = parameter[1].Trim(),
                             Status = Convert.ToInt32(parameter[3])
@@ -512,7 +511,7 @@ namespace BelleVia.Data
                 }
             }
 
-            FileContent fc = new FileContent
+            return new FileContent
             {
                 Eventos = eventos,
                 PuntosAcceso = puntosAcceso,
@@ -520,8 +519,6 @@ namespace BelleVia.Data
                 Descuentos = descuentos,
                 Asientos = asientos
             };
-
-            return fc;
         }
 
         /// <summary>
@@ -624,11 +621,11 @@ namespace BelleVia.Data
         /// </summary>
         private String createMessage(String idTerminal, int idEvento, int idSesion, List<Seat> asientosValidados, DateTime fecha)
         {
-            String format1 = "yyyy-MM-dd'T'HH:mm:ss";
+            String formatoFecha = "yyyy-MM-dd'T'HH:mm:ss";
 
 
 
-            String date = fecha.ToString(format1);
+            String date = fecha.ToString(formatoFecha);
 
             StringBuilder firstLine = new StringBuilder("TR;").Append(_deviceService.getNumericDeviceId(idTerminal)).Append(";").Append(date);
 
