@@ -93,7 +93,6 @@ namespace BelleVia.Runtime
         {
             IApplicationConfiguration ApplicationConfiguration = _context.ApplicationConfiguration;
             IApplicationProfileCache ApplicationProfileCache = _context.ApplicationProfileCache;
-            IEventBus EventBus = _context.EventBus;
             RestClientContext RestClientContext = _context.RestClientContext;
             IRestClientFactory RestClientFactory = _context.RestClientFactory;
             SyncDB syncDB = _context.SyncDB;
@@ -240,12 +239,12 @@ namespace BelleVia.Runtime
                     else
                     {
                         logger.Info("INICIO 4-3 Warning");
-                        Form newAccessForm = new NoAccessAPIForm(ViewContext)
+                        Form noAccessForm = new NoAccessAPIForm(ViewContext)
                         {
                             Message = valid
                         };
 
-                        MvpApplication.Run(newAccessForm);
+                        MvpApplication.Run(noAccessForm);
                     }
                 }
                 else
@@ -275,7 +274,6 @@ namespace BelleVia.Runtime
             RestClientContext restClientContext = _context.RestClientContext;
             IRestClientFactory restClientFactory = _context.RestClientFactory;
             SyncDB syncDB = _context.SyncDB;
-            IRegistryService RegistryService = _context.RegistryService;
             IDeviceService DeviceService = _context.DeviceService;
             ViewContext ViewContext = _viewContext;
 
