@@ -193,7 +193,7 @@ namespace BelleVia
             var req = (HttpWebRequest)WebRequest.Create(uri);
            // The enum member name becomes the HTTP verb, so HttpMethods names must match HTTP
            // verbs exactly.
-           req.Method = Enum.ToObject(typeof(HttpMethods), method).ToString();
+           req.Method = method.ToString();
 
             // The server recomputes this HMAC from verb, OB_Date and URI, so these headers must
             // carry the same timestamp used for signing.
@@ -226,7 +226,7 @@ namespace BelleVia
         {
             var origenBuilder = new StringBuilder();
 
-            origenBuilder.Append(Enum.ToObject(typeof(HttpMethods), method).ToString())
+            origenBuilder.Append(method.ToString())
                 .Append("\n")
                 .Append(timestamp)
                 .Append("\n")
