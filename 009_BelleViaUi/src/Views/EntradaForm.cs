@@ -228,7 +228,7 @@ namespace BelleVia.Ui.Views
 
             if (!scanWedgeIsRun)
             {
-                Process ScanWedge = Process.Start(scanWedgePath, "");
+                Process.Start(scanWedgePath, "");
             }
 
             textBoxBarcode.Text = "";
@@ -271,7 +271,7 @@ namespace BelleVia.Ui.Views
 
                 if (!scanManWedgeIsRun)
                 {
-                    Process ScanManWedge = Process.Start(scanManWedgePath, "");
+                    Process.Start(scanManWedgePath, "");
                 }
                 barCode2D.Visible = false;
                 barCode2DEnabled.Visible = true;
@@ -303,13 +303,13 @@ namespace BelleVia.Ui.Views
             using (SqlCeCommand command = new SqlCeCommand(Constant.SelectEcibyIdSesionEci, connection))
             {
                 command.Parameters.Add("@idSesionEci", Convert.ToInt32(codeEci));
-                using (var resultSetOptions = command.ExecuteResultSet(ResultSetOptions.Scrollable | ResultSetOptions.Updatable))
+                using (var results = command.ExecuteResultSet(ResultSetOptions.Scrollable | ResultSetOptions.Updatable))
                 {
-                    if (resultSetOptions.HasRows)
+                    if (results.HasRows)
                     {
-                        resultSetOptions.Read();
-                        resultSetOptions.SetInt32(resultSetOptions.GetOrdinal("count"), resultSetOptions.GetInt32(resultSetOptions.GetOrdinal("count")) + 1);
-                        resultSetOptions.Update();
+                        results.Read();
+                        results.SetInt32(results.GetOrdinal("count"), results.GetInt32(results.GetOrdinal("count")) + 1);
+                        results.Update();
                     }
                     
                 }
@@ -326,17 +326,17 @@ namespace BelleVia.Ui.Views
             using (SqlCeCommand command = new SqlCeCommand(Constant.SelectByCode, connection))
             {
                 command.Parameters.Add("@codebar", code);
-                using (var resultSetOptions = command.ExecuteResultSet(ResultSetOptions.Scrollable | ResultSetOptions.Updatable))
+                using (var results = command.ExecuteResultSet(ResultSetOptions.Scrollable | ResultSetOptions.Updatable))
                 {
-                    if (resultSetOptions.HasRows)
+                    if (results.HasRows)
                     {
-                        resultSetOptions.Read();
+                        results.Read();
                         //creando la fecha para insertar en la BD
-                        string fecha = DateTime.Now.ToString("yyyy-MM-dd'T'HH:mm:ss");
-                        resultSetOptions.SetInt32(resultSetOptions.GetOrdinal("estado"), 8);
-                        resultSetOptions.SetString(resultSetOptions.GetOrdinal("fechaActualizacion"), fecha);
-                        resultSetOptions.SetString(resultSetOptions.GetOrdinal("terminalAct"), _deviceService.getDeviceId());
-                        resultSetOptions.Update();
+                        string fecha = DateTime.Now.ToString(Constant.FormatoFecha);
+                        results.SetInt32(results.GetOrdinal("estado"), 8);
+                        results.SetString(results.GetOrdinal("fechaActualizacion"), fecha);
+                        results.SetString(results.GetOrdinal("terminalAct"), _deviceService.getDeviceId());
+                        results.Update();
                     }
                 }
             }
@@ -354,16 +354,16 @@ namespace BelleVia.Ui.Views
             using (SqlCeCommand command = new SqlCeCommand(Constant.SelectEcibyIdSesionEci, connection))
             {
                 command.Parameters.Add("@idSesionEci", Convert.ToInt32(codeEci));
-                using (var resultSetOptions = command.ExecuteResultSet(ResultSetOptions.Scrollable | ResultSetOptions.Updatable))
+                using (var results = command.ExecuteResultSet(ResultSetOptions.Scrollable | ResultSetOptions.Updatable))
                 {
-                    if (resultSetOptions.HasRows)
+                    if (results.HasRows)
                     {
 
-                        int idSesionEci = 0;
-                        resultSetOptions.Read();
-                        idSesionEci = resultSetOptions.GetInt32(resultSetOptions.GetOrdinal("idSesion"));
+                        int idSesion = 0;
+                        results.Read();
+                        idSesion = results.GetInt32(results.GetOrdinal("idSesion"));
                         
-                            if (GlobalVar.SelectedAccessPoints.Any(a => a.SessionId==idSesionEci))
+                            if (GlobalVar.SelectedAccessPoints.Any(a => a.SessionId==idSesion))
                                 return 1;
                     }
                     return -1;
@@ -384,23 +384,23 @@ namespace BelleVia.Ui.Views
             using (SqlCeCommand command = new SqlCeCommand(Constant.SelectByCode, connection))
             {
                 command.Parameters.Add("@codebar", code);
-                using (var resultSetOptions = command.ExecuteResultSet(ResultSetOptions.Scrollable | ResultSetOptions.Updatable))
+                using (var results = command.ExecuteResultSet(ResultSetOptions.Scrollable | ResultSetOptions.Updatable))
                 {
-                    if (resultSetOptions.HasRows)
+                    if (results.HasRows)
                     {
 
                         logger.Debug(code + " - validar entrada - Entrada encontrada");
-                        resultSetOptions.Read();
-                        string localidad = resultSetOptions.GetString(resultSetOptions.GetOrdinal("idLocalidad"));
-                        int idEvento = resultSetOptions.GetInt32(resultSetOptions.GetOrdinal("idEvento"));
-                        int idSesion = resultSetOptions.GetInt32(resultSetOptions.GetOrdinal("idSesion"));
-                        int estado = resultSetOptions.GetInt32(resultSetOptions.GetOrdinal("estado"));
-                        int puertaAcceso = resultSetOptions.GetInt32(resultSetOptions.GetOrdinal("idPuntoAcceso"));
+                        results.Read();
+                        string localidad = results.GetString(results.GetOrdinal("idLocalidad"));
+                        int idEvento = results.GetInt32(results.GetOrdinal("idEvento"));
+                        int idSesion = results.GetInt32(results.GetOrdinal("idSesion"));
+                        int estado = results.GetInt32(results.GetOrdinal("estado"));
+                        int puertaAcceso = results.GetInt32(results.GetOrdinal("idPuntoAcceso"));
                         // pictureBoxResultAlerta_Paint reads fechaAct; a ticket without a date
                         // leaves it null, so no earlier ticket's date shows.
                         fechaAct = null;
-                        if (!DBNull.Value.Equals(resultSetOptions.GetValue(resultSetOptions.GetOrdinal("fechaActualizacion"))))
-                            fechaAct = resultSetOptions.GetString(resultSetOptions.GetOrdinal("fechaActualizacion"));
+                        if (!DBNull.Value.Equals(results.GetValue(results.GetOrdinal("fechaActualizacion"))))
+                            fechaAct = results.GetString(results.GetOrdinal("fechaActualizacion"));
 
                         if (estado == 1)
                         {
@@ -485,13 +485,13 @@ namespace BelleVia.Ui.Views
         {
             String evento = null;
             String fecha = null;
-            using (var resultSetOptions = EventDao.FindAll(connection))
+            using (var results = EventDao.FindAll(connection))
             {
-                if (resultSetOptions.HasRows)
+                if (results.HasRows)
                 {
-                    resultSetOptions.ReadFirst();
-                    evento = resultSetOptions.GetString(resultSetOptions.GetOrdinal("tituloEvento"));
-                    fecha = Utils.getFormattedDatetime(resultSetOptions.GetString(resultSetOptions.GetOrdinal("fechaSesion")));
+                    results.ReadFirst();
+                    evento = results.GetString(results.GetOrdinal("tituloEvento"));
+                    fecha = Utils.getFormattedDatetime(results.GetString(results.GetOrdinal("fechaSesion")));
                 }
             }
             return evento + "_" + fecha;
