@@ -496,7 +496,7 @@ namespace BelleVia {
                     finally
                     {
                         if (font != null)
-                            ((IDisposable)font).Dispose();
+                            font.Dispose();
                     }
                 }
             }
@@ -592,7 +592,7 @@ namespace BelleVia {
                     int estado = validateEci(idSesion);
 
                     switch (estado) {
-                        case 1:
+                        case OK:
                             pictureBoxResultOk.Visible = !isBigResolution;
                             pictureBoxResultOkBig.Visible = isBigResolution;
 
@@ -768,8 +768,6 @@ namespace BelleVia {
 
         private int validateEci(string codeEci) {
 
-            int estado;
-
             using (SqlCeCommand command = new SqlCeCommand(Constant.SelectEcibyIdSesionEci, connection)) {
 
                 // The two-character slice gives, for example, "07" giving 7; one that is not a
@@ -794,8 +792,7 @@ namespace BelleVia {
                             // An ECI ticket is accepted when its mapped session is one of the
                             // selected access points; event and door are not checked here.
                             if (accessPoint.SessionId == idSesion) {
-                                estado = OK;
-                                return estado;
+                                return OK;
                             }
 
                         }
@@ -806,9 +803,7 @@ namespace BelleVia {
 
             }
 
-            estado = -1;
-
-            return estado;
+            return -1;
 
         }
 
@@ -844,7 +839,7 @@ namespace BelleVia {
                         if (estado == 1) {
                             logger.Debug(idLocalidad + " - validar entrada - Entrada con estado 1");
 
-                            bool puertaCorrecta = true;
+                            bool puertaIncorrecta = true;
 
                             // Buscar en los puntos de acceso seleccionados
                             foreach (AccessPoint accessPoint in GlobalVar.AccessPointSelection) {
@@ -853,18 +848,18 @@ namespace BelleVia {
                                 // matches its event, session and access point all together; a
                                 // ticket found with no match is reported as PUERTA_INCORRECTA.
                                 if (accessPoint.EventId == idEvento && accessPoint.SessionId == idSesion && accessPoint.Id == idPuntoAcceso) {
-                                    puertaCorrecta = false;
+                                    puertaIncorrecta = false;
                                     return OK;
                                 }
 
                             }
 
-                            if (puertaCorrecta) {
+                            if (puertaIncorrecta) {
                                 return PUERTA_INCORRECTA;
                             }
 
                         }
-                        else if (estado == 8)
+                        else if (estado == ENTRADA_VALIDADA)
                         {
                             return ENTRADA_VALIDADA;
                         }
@@ -939,10 +934,10 @@ namespace BelleVia {
             int entradasCorrectas = 0;
             int entradasIncorrectas = 0;
             foreach (String ticket in tickets) {
-                int estado2 = ValidateBarcode(ticket);
-                if (estado2 == OK) {
+                int estado = ValidateBarcode(ticket);
+                if (estado == OK) {
                     entradasCorrectas++;
-                }else if(estado2 == ENTRADA_VALIDADA){
+                }else if(estado == ENTRADA_VALIDADA){
                     entradasIncorrectas++;
                 }
             }
