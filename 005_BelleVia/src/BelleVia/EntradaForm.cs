@@ -589,7 +589,7 @@ namespace BelleVia {
                     Console.WriteLine("Codigo ECI: " + code);
 
                     // Validar entrada ECI
-                    int estado = validateEci(idSesion);
+                    int estado = ValidateEciSession(idSesion);
 
                     switch (estado) {
                         case OK:
@@ -766,7 +766,7 @@ namespace BelleVia {
         const int PUERTA_INCORRECTA = 2;
         const int ENTRADA_VALIDADA = 8;
 
-        private int validateEci(string codeEci) {
+        private int ValidateEciSession(string codeEci) {
 
             using (SqlCeCommand command = new SqlCeCommand(Constant.SelectEcibyIdSesionEci, connection)) {
 
