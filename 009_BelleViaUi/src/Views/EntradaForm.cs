@@ -347,7 +347,7 @@ namespace BelleVia.Ui.Views
         /// point. It returns -1 otherwise. Gate and event are not compared here, and no other value
         /// is ever returned.
         /// </summary>
-        private int validateEci(string codeEci)
+        private int ValidateEciSession(string codeEci)
         {
 
 
@@ -746,7 +746,7 @@ namespace BelleVia.Ui.Views
                 var identificadorReservaDerecho = codigoEntrada.Substring(1, 3);
                 var numeroParticipanteEventoDerecho = codigoEntrada.Substring(4, 2);
                 logger.Debug("Codigo ECI: " + codigoEntrada);
-                switch (this.validateEci(numeroParticipanteEventoDerecho))
+                switch (this.ValidateEciSession(numeroParticipanteEventoDerecho))
                 {
                     case 1:
                         //Mostrar aviso de Entrada Correcta
@@ -761,8 +761,8 @@ namespace BelleVia.Ui.Views
                         pictureBoxResultMalBig.Visible = _isBigResolution;
                         pictureBoxResultMal.Visible = !_isBigResolution;
                         PlaySound("\\Windows\\error", IntPtr.Zero, SndFilename);
-                        // validateEci returns only 1 or -1, so this branch covers every failed ECI
-                        // lookup.
+                        // ValidateEciSession returns only 1 or -1, so this branch covers every failed
+                        // ECI lookup.
                         logger.Info(codigoEntrada.Trim() + " - entrada ECI no existe");
                         break;
 
