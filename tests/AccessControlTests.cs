@@ -191,7 +191,7 @@ namespace BelleVia.Tests
             Scan(form, "20010000000012");
             string counter = Field<Label>(form, "labelCounter").Text;
 
-            Click(Field<PictureBox>(form, "pictureBox1"));
+            Click(Field<PictureBox>(form, "pictureConfig"));
 
             Assert.Null(Field<System.Threading.Timer>(_context.SyncDB, "threadingTimer"));
             WaitFor(() => File.Exists(_server.LogFile) && File.ReadAllText(_server.LogFile).Contains("20010000000012"));

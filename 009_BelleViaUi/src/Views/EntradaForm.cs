@@ -94,7 +94,7 @@ namespace BelleVia.Ui.Views
         private PictureBox barCode2D;
         private PictureBox barCodeEnabled;
         private PictureBox barCode2DEnabled;
-        private PictureBox pictureBox1;
+        private PictureBox pictureConfig;
         private Panel panel1;
 
         public EntradaForm(ViewContext context, IDeviceService deviceService,
@@ -972,7 +972,7 @@ namespace BelleVia.Ui.Views
             this.barCode2D = new System.Windows.Forms.PictureBox();
             this.barCodeEnabled = new System.Windows.Forms.PictureBox();
             this.barCode2DEnabled = new System.Windows.Forms.PictureBox();
-            this.pictureBox1 = new System.Windows.Forms.PictureBox();
+            this.pictureConfig = new System.Windows.Forms.PictureBox();
             this.panel1 = new System.Windows.Forms.Panel();
             this.panel1.SuspendLayout();
             this.SuspendLayout();
@@ -1194,13 +1194,13 @@ namespace BelleVia.Ui.Views
             this.barCode2DEnabled.Name = "barCode2DEnabled";
             this.barCode2DEnabled.Size = new System.Drawing.Size(18, 24);
             // 
-            // pictureBox1
+            // pictureConfig
             // 
-            this.pictureBox1.Image = ((System.Drawing.Image)(resources.GetObject("pictureBox1.Image")));
-            this.pictureBox1.Location = new System.Drawing.Point(214, 5);
-            this.pictureBox1.Name = "pictureBox1";
-            this.pictureBox1.Size = new System.Drawing.Size(16, 17);
-            this.pictureBox1.Click += new System.EventHandler(this.pictureConfig_Click_1);
+            this.pictureConfig.Image = ((System.Drawing.Image)(resources.GetObject("pictureConfig.Image")));
+            this.pictureConfig.Location = new System.Drawing.Point(214, 5);
+            this.pictureConfig.Name = "pictureConfig";
+            this.pictureConfig.Size = new System.Drawing.Size(16, 17);
+            this.pictureConfig.Click += new System.EventHandler(this.pictureConfig_Click_1);
             // 
             // panel1
             // 
@@ -1225,7 +1225,7 @@ namespace BelleVia.Ui.Views
             this.panel1.Controls.Add(this.barCodeEnabled);
             this.panel1.Controls.Add(this.barCode2D);
             this.panel1.Controls.Add(this.barCode2DEnabled);
-            this.panel1.Controls.Add(this.pictureBox1);
+            this.panel1.Controls.Add(this.pictureConfig);
             this.panel1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panel1.Location = new System.Drawing.Point(0, 22);
             this.panel1.Name = "panel1";
