@@ -24,7 +24,7 @@ namespace BelleVia.Tests
     using SyncDB = BelleVia.Data.SyncDB;
 
     /// <summary>
-    /// Issue 7: access control (EntradaForm) behind the licence, opened as the program opens it
+    /// Access control (EntradaForm) behind the licence, opened as the program opens it
     /// (sign-in against the ticketing server stand-in, sessions screen, "Control Acceso") over a
     /// database holding session 2001 of the stand-in's data file.
     /// </summary>

@@ -16,7 +16,7 @@ using static BelleVia.Tests.TestEnvironment;
 namespace BelleVia.Tests
 {
     /// <summary>
-    /// The configuration screen (issue 6) behind the licence: ConfigForm made from the program's
+    /// The configuration screen behind the licence: ConfigForm made from the program's
     /// kernel, the ticketing server stand-in, .dat files and a database made here. Message boxes,
     /// the file dialog and the modal report and ticket screens are answered by a DialogDriver.
     /// </summary>

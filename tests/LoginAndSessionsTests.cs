@@ -23,7 +23,7 @@ using static BelleVia.Tests.TestEnvironment;
 namespace BelleVia.Tests
 {
     /// <summary>
-    /// Issue 5: the login and the sessions screen, opened behind the licence from the program's
+    /// The login and the sessions screen, opened behind the licence from the program's
     /// own wiring, against the ticketing server stand-in.
     /// </summary>
     [Collection("WinForms")]
