@@ -204,7 +204,7 @@ namespace BelleVia.Tests
         }
 
         /// <summary>
-        /// The earlier screens of 005, on this 1024-pixel screen (their Big pictures).
+        /// The earlier screens of the BelleVia exe, on this 1024-pixel screen (their Big pictures).
         /// </summary>
         [Fact]
         public void Earlier_AccessControl_EciOfNoNumberIsRejected_QrShowsTheQrBoxes()
@@ -246,7 +246,7 @@ namespace BelleVia.Tests
         // --- Helpers -----------------------------------------------------------------------
 
         /// <summary>
-        /// An earlier screen of 005 (internal there, so made by reflection) for a local user whose
+        /// An earlier screen of the BelleVia exe (internal there, so made by reflection) for a local user whose
         /// saved gates of session 2001 are the given ones. Its texts come from the Ui strings, as the
         /// resources its Load reads are not in the exe.
         /// </summary>
@@ -297,7 +297,7 @@ namespace BelleVia.Tests
             box.Text = code;
             typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { new KeyPressEventArgs('\r') });
             Assert.Equal("", box.Text);
-            // The earlier screens of 005 hold their pictures on the form itself.
+            // The earlier screens of the BelleVia exe hold their pictures on the form itself.
             PictureBox shown = form.Controls.Find("panel1", true).DefaultIfEmpty(form).First().Controls.OfType<PictureBox>()
                 .SingleOrDefault(p => p.Visible && (p.Name.StartsWith("pictureBoxResult") || p.Name.StartsWith("pictureBoxQr")));
             return shown == null ? null : shown.Name.Replace("Big", "");

@@ -173,7 +173,7 @@ namespace BelleVia.Tests
             {
                 TestEnvironment.Sql("INSERT INTO ca_evento VALUES (101, 2002, '2030-01-03T18:00:00', 'Concierto', 'Tarde')");
                 TestEnvironment.Sql("INSERT INTO ca_localidad VALUES ('20020000000022', 364, 101, 2002, NULL, 3, 'Platea', 'A', '2', 8, '2030-01-03T17:30:00', '1331930051', 0)");
-                // The earlier, static SyncDB of 005 (internal). Its REST call needs the earlier
+                // The earlier, static SyncDB of the BelleVia exe (internal). Its REST call needs the earlier
                 // resources, which are not here, so the steps of a pass are run one by one: the
                 // upload is built, then the sent seats are marked as after an OK.
                 System.Type earlierSync = typeof(REST).Assembly.GetType("BelleVia.SyncDB");

@@ -11,7 +11,7 @@ using Prop = MiveRix.Embedded.SwiftDecoder.SymbologyConfigurator.SymbologyProper
 
 namespace BelleVia.Tests
 {
-    // The 003 and 004 wrappers over the native stand-ins libCameraAPI.so and libSD2.so (stubs/).
+    // The camera and decoder wrappers over the native stand-ins libCameraAPI.so and libSD2.so (stubs/).
     // One class: both libraries keep one global state, so these tests run one at a time.
     public class DeviceWrapperTests
     {

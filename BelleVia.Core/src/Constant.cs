@@ -28,7 +28,7 @@ namespace BelleVia
             OB = TR, AP = PA, DT = DE
         }
 
-        // Used only by the earlier screens and helpers in 005.
+        // Used only by the earlier screens and helpers of the BelleVia exe.
         public const string PRE = "PRE", PRE2 = "PRE2", PRO = "PRO", INT = "INT";
         public const string Validate = "validate", Events_search = "eventsSearch", Update_tickets = "updateTickets";
         public const string Text_plain = "text/plain", OK = "OK", Hyphen = "-";

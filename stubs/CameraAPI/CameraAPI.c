@@ -1,5 +1,5 @@
 /* Stand-in for CameraAPI.dll, the handheld's camera library wrapped by
- * 003 MiveRix.Embedded.CameraCapture.CameraAPIAssembly. Built with gcc as libCameraAPI.so, the name
+ * MiveRix.Embedded.CameraCapture.CameraAPIAssembly. Built with gcc as libCameraAPI.so, the name
  * Mono probes for DllImport("CameraAPI.dll"). It holds only the entry points the wrapper imports.
  * There is no camera: it keeps the resolution and properties it is given, reports the media type and
  * one blank frame when the preview starts, and a snap writes a blank (white) 24-bit BMP of the chosen

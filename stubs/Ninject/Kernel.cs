@@ -1,4 +1,4 @@
-// Stand-in for Ninject: a small container with only what 005's Program and modules use. Bindings
+// Stand-in for Ninject: a small container with only what the BelleVia exe's Program and modules use. Bindings
 // come from modules; Get<T> resolves the single binding of a service (or builds an unbound
 // concrete class), GetAll<T> every binding in binding order. Constructors are injected,
 // singletons are kept per binding, and Dispose disposes the IDisposable singletons created.

@@ -1,5 +1,5 @@
 /* Stand-in for SD2.dll, the handheld's barcode decoder library wrapped by
- * 004 MiveRix.Embedded.SwiftDecoder (SwiftDecoderAssembly, SDDecodeException). Built with gcc as
+ * MiveRix.Embedded.SwiftDecoder (SwiftDecoderAssembly, SDDecodeException). Built with gcc as
  * libSD2.so, the name Mono probes for DllImport("SD2.dll"). It holds only the entry points the
  * wrapper imports. Each decoder object keeps the numeric properties it is given (ids 0x4xxxxxxx;
  * the image pointer and the callbacks at pointer size, the rest as Int32). A decode goes over the

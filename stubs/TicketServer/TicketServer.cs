@@ -1,5 +1,5 @@
 // Stand-in for the ticketing server (the signed REST API the terminal talks to), written from the
-// terminal's callers: 002 RestClient and Data/SyncDB, 009 LoginPresenter and ConfigForm.
+// terminal's callers: BelleVia.Core RestClient and Data/SyncDB, BelleVia.Ui LoginPresenter and ConfigForm.
 // It listens on 127.0.0.1 only and dispatches on the last segment(s) of the path, whatever prefix
 // the configured endpoint has:
 //   GET  .../validate                         licence check: always refused (500)
