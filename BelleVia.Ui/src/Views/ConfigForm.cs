@@ -1092,12 +1092,18 @@ namespace BelleVia.Ui.Views
 
         private void buttonInforme_Click(object sender, EventArgs e)
         {
-            new InformeForm(Context, _deviceService).ShowDialog();
+            using (var informeForm = new InformeForm(Context, _deviceService))
+            {
+                informeForm.ShowDialog();
+            }
         }
 
         private void buttonInfoEntrada_Click(object sender, EventArgs e)
         {
-            new InfoForm(Context).ShowDialog();
+            using (var infoForm = new InfoForm(Context))
+            {
+                infoForm.ShowDialog();
+            }
         }
 
         /// <summary>
