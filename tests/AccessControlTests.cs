@@ -182,6 +182,32 @@ namespace BelleVia.Tests
             Assert.False(form.IsDisposed);
         }
 
+        /// <summary>
+        /// The report and the ticket information, opened from settings and closed, leave nothing
+        /// behind on the event bus that stops the synchronisation.
+        /// </summary>
+        [Fact]
+        public void Sync_AfterTheReportAndTheTicketInfoWereOpenedFromSettings_StillSendsTheValidations()
+        {
+            _context.ApplicationConfiguration.Synchronization.TimerPeriod = 300;
+            Click(Field<PictureBox>(SignIn(), "pictureConfig"));
+            ConfigForm settings = Application.OpenForms.OfType<ConfigForm>().Single();
+            using (var closer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                closer.Tick += (sender, e) => Application.OpenForms.OfType<TranslatableForm>().Where(f => f.Modal).ToList().ForEach(f => f.Exit());
+                closer.Start();
+                Field<Button>(settings, "buttonInforme").PerformClick();
+                Field<Button>(settings, "buttonInfoEntrada").PerformClick();
+            }
+            Click(Field<PictureBox>(settings, "pictureConfig"));
+            Application.OpenForms.OfType<EventView>().Single().Menu.MenuItems[1].PerformClick();
+            Application.DoEvents();
+
+            Scan(Application.OpenForms.OfType<EntradaForm>().Single(), "20010000000011");
+
+            WaitFor(() => File.Exists(_server.LogFile) && File.ReadAllText(_server.LogFile).Contains(";" + Terminal + ";20010000000011;364;8;"));
+        }
+
         [Fact]
         public void Leaving_StopsTheTimer_SyncsOnceMore_ReturnsToSessions_AndTheCounterSurvives()
         {
@@ -271,6 +297,17 @@ namespace BelleVia.Tests
         /// <summary>Signs in against the server, leaves the named gates unchecked and opens access control.</summary>
         private EntradaForm OpenAccessControl(params string[] uncheckedGates)
         {
+            EventView sessions = SignIn();
+            foreach (CheckBox gate in sessions.Controls.Find("panelListado", true)[0].Controls.OfType<CheckBox>().Where(c => uncheckedGates.Contains(c.Text)))
+                gate.Checked = false;
+            sessions.Menu.MenuItems[1].PerformClick();
+            Application.DoEvents();
+            return Application.OpenForms.OfType<EntradaForm>().Single();
+        }
+
+        /// <summary>Signs in against the server; returns the sessions screen.</summary>
+        private EventView SignIn()
+        {
             var viewContext = _kernel.Get<ViewContext>();
             var login = new LoginView(viewContext);
             new LoginPresenter(viewContext, _context.RestClientContext, _context.RestClientFactory, _context.DeviceService, _context.SyncDB, login);
@@ -279,12 +316,7 @@ namespace BelleVia.Tests
             login.Password = "secreto";
             login.Controls.Find("buttonEnter", true).OfType<Button>().Single().PerformClick();
             Application.DoEvents();
-            EventView sessions = Application.OpenForms.OfType<EventView>().Single();
-            foreach (CheckBox gate in sessions.Controls.Find("panelListado", true)[0].Controls.OfType<CheckBox>().Where(c => uncheckedGates.Contains(c.Text)))
-                gate.Checked = false;
-            sessions.Menu.MenuItems[1].PerformClick();
-            Application.DoEvents();
-            return Application.OpenForms.OfType<EntradaForm>().Single();
+            return Application.OpenForms.OfType<EventView>().Single();
         }
 
         /// <summary>
